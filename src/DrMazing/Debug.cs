@@ -53,7 +53,6 @@ namespace DrMazing
 
             Util.DrawShadowText(ref DisplayManager.SpriteBatch, ref _sf, deadIDs.Count().ToString(), new Vector2(30, 100), Color.Black, Color.White, 1, Vector2.Zero);
             Util.DrawShadowText(ref DisplayManager.SpriteBatch, ref _sf, visibleCount.ToString(), new Vector2(30, 120), Color.Black, Color.White, 1, Vector2.Zero);
-            DisplayManager.SpriteBatch.GraphicsDevice.RenderState.DepthBufferEnable = true;
             DisplayManager.SpriteBatch.End();
         }
 

@@ -63,14 +63,14 @@ namespace DrMazing
             OldKeyPressMapping.Add("hero", DateTime.Now);
             OldKeyPressMapping.Add("hero2", DateTime.Now);
 
-            LivesMapping.Add("hero", GarveLin.Norvitra.Awesome.Settings.MaxLives);
-            LivesMapping.Add("hero2", GarveLin.Norvitra.Awesome.Settings.MaxLives);
+            LivesMapping.Add("hero", Settings.MaxLives);
+            LivesMapping.Add("hero2", Settings.MaxLives);
 
             AudioSystem = new SoundManager(Game.Services);
 
             _hasTwoPlayers = false;
 
-            _continues = GarveLin.Norvitra.Awesome.Settings.MaxContinues;
+            _continues = Settings.MaxContinues;
 
             base.Initialize();
             isInitialized = true;

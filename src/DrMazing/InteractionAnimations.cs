@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DrMazing.Models;
-using DrMazing.NewLevels;
 using Misc;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
@@ -30,7 +28,7 @@ namespace DrMazing
         private int _holdBackTimer;
         private Rectangle _sourceRectangle;
         
-        private Microsoft.Xna.Framework.Graphics.Color[] _objectTextureData;
+        private Microsoft.Xna.Framework.Color[] _objectTextureData;
         private Microsoft.Xna.Framework.Graphics.Texture2D _currentTexture;
 
         private int _frameNumber;
@@ -199,7 +197,7 @@ namespace DrMazing
         public Vector2 StartPosition { get { return _startPosition; } set { _startPosition = value; } }
         public Vector2 CameraPosition { get { return _cameraPosition; } set { _cameraPosition = value; } }
         public Texture2D CurrentTexture { get { return _currentTexture; } set { _currentTexture = value; } }
-        public Microsoft.Xna.Framework.Graphics.Color[] ObjectTextureData { get { return _objectTextureData; } set { _objectTextureData = value; } }
+        public Microsoft.Xna.Framework.Color[] ObjectTextureData { get { return _objectTextureData; } set { _objectTextureData = value; } }
         public Rectangle SourceRectangle { get { return _sourceRectangle; } set { _sourceRectangle = value; } }
         public SpriteEffects SetFacingLocation { get { return _setFacingLocation; } set { _setFacingLocation = value; } }
         public int FrameCount { get { return _frameCountLimit; } set { _frameCountLimit = value; } }
@@ -227,7 +225,7 @@ namespace DrMazing
             // The part order is shuffled once per instance, so which part flies left or right (by
             // odd or even index in Explode) changes between explosions. The three per-part arrays
             // are indexed by this shuffled order.
-            _states = _states.RandomizeStrings();
+            _states = Util.RandomizeStrings(_states);
             offSet = 0;
             tempValue = 0;
             
@@ -308,7 +306,7 @@ namespace DrMazing
             if (_frameCountLimit > 0)
             {
                 DisplayManager.SpriteBatch.Begin();
-                DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle((int)_position.X, (int)_position.Y, 34, 35), new Rectangle(960, 1195, 34, 35), new Microsoft.Xna.Framework.Graphics.Color(255, 255, 255, 255));
+                DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle((int)_position.X, (int)_position.Y, 34, 35), new Rectangle(960, 1195, 34, 35), new Microsoft.Xna.Framework.Color(255, 255, 255, 255));
                 DisplayManager.SpriteBatch.End();
                 _frameCountLimit--;
             }
@@ -324,7 +322,7 @@ namespace DrMazing
             position = camera.TransformLevel(position, 1);
 
             DisplayManager.SpriteBatch.Begin();
-            DisplayManager.SpriteBatch.Draw(_currentTexture,new Rectangle((int)position.X, (int)position.Y, _currentTexture.Width, _currentTexture.Height), new Microsoft.Xna.Framework.Graphics.Color(255, 255, 255, 255));
+            DisplayManager.SpriteBatch.Draw(_currentTexture,new Rectangle((int)position.X, (int)position.Y, _currentTexture.Width, _currentTexture.Height), new Microsoft.Xna.Framework.Color(255, 255, 255, 255));
             DisplayManager.SpriteBatch.End();
         }
 
@@ -339,7 +337,7 @@ namespace DrMazing
             DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"],
                                             _position,
                                             new Rectangle(963, 1028, 48, 53),
-                                            new Microsoft.Xna.Framework.Graphics.Color(255, 255, 255, 128),
+                                            new Microsoft.Xna.Framework.Color(255, 255, 255, 128),
                                             1F + tempValue,
                                             new Vector2(24F, 26F),
                                             MathHelper.Clamp(0.4F + (offSet / 100), .1F, 3.0f),
@@ -373,7 +371,7 @@ namespace DrMazing
                 DisplayManager.SpriteBatch.Draw(LevelController.InteractionTextureData["wormhole"],
                                                 new Vector2((float)position.X, (float)position.Y),
                                                 new Rectangle(0, 0, LevelController.InteractionTextureData["wormhole"].Width, LevelController.InteractionTextureData["wormhole"].Height),
-                                                new Microsoft.Xna.Framework.Graphics.Color(255, 255, 255, 255),
+                                                new Microsoft.Xna.Framework.Color(255, 255, 255, 255),
                                                 offSet,
                                                 new Vector2((LevelController.InteractionTextureData["wormhole"].Width / 2), (LevelController.InteractionTextureData["wormhole"].Height / 2)),
                                                 tempValue,
@@ -415,7 +413,7 @@ namespace DrMazing
                 DisplayManager.SpriteBatch.Draw(LevelController.TextureData["bodyParts"].Texture,
                                                 new Vector2(_position.X, position.Y + 55),
                                                 _sourceRectangle,
-                                                new Microsoft.Xna.Framework.Graphics.Color(0, 0, 0, 85),
+                                                new Microsoft.Xna.Framework.Color(0, 0, 0, 85),
                                                 0,
                                                 new Vector2(((int)LevelController.TextureData["bodyParts"].Dimensions.X / 2), (int)LevelController.TextureData["bodyParts"].Dimensions.Y),
                                                 -1.2F,
@@ -425,7 +423,7 @@ namespace DrMazing
                 DisplayManager.SpriteBatch.Draw(LevelController.TextureData["bodyParts"].Texture,
                                                 new Vector2(_position.X, _position.Y),
                                                 _sourceRectangle,
-                                                Microsoft.Xna.Framework.Graphics.Color.White, 
+                                                Microsoft.Xna.Framework.Color.White, 
                                                 0,
                                                 new Vector2(((int)LevelController.TextureData["bodyParts"].Dimensions.X / 2), ((int)LevelController.TextureData["bodyParts"].Dimensions.Y / 2)),
                                                 1.2F,
@@ -500,7 +498,7 @@ namespace DrMazing
                 DisplayManager.SpriteBatch.Draw(LevelController.TextureData["bodyParts"].Texture,
                                                 new Vector2(_position.X, position.Y + 15),
                                                 _sourceRectangle,
-                                                new Microsoft.Xna.Framework.Graphics.Color(0, 0, 0, 85),
+                                                new Microsoft.Xna.Framework.Color(0, 0, 0, 85),
                                                 (_rotationStartCollection[i] / 25),
                                                 new Vector2(((int)LevelController.TextureData["bodyParts"].Dimensions.X / 2), (int)LevelController.TextureData["bodyParts"].Dimensions.Y),
                                                 1.2F,
@@ -510,7 +508,7 @@ namespace DrMazing
                 DisplayManager.SpriteBatch.Draw(LevelController.TextureData["bodyParts"].Texture,
                                                 _position,
                                                 _sourceRectangle,
-                                                Microsoft.Xna.Framework.Graphics.Color.White, 
+                                                Microsoft.Xna.Framework.Color.White, 
                                                 (_rotationStartCollection[i] / 25),
                                                 middle,
                                                 1.2F,

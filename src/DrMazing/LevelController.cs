@@ -4,14 +4,13 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Content;
 using System.Diagnostics;
 using Microsoft.Xna.Framework.GamerServices;
 using System.Text.RegularExpressions;
 using DrMazing.Input;
 using GarveLin.Norvitra.Awesome;
-using DrMazing.Misc;
+using Misc;
 
 namespace DrMazing
 {
@@ -1795,7 +1794,7 @@ namespace DrMazing
                             if (backgroundItems[i].TempY >= 0)
                             {
                                 backgroundItems[i].TempY -= 1;
-                                backgroundItems[i].Color = new Color(255, 255, 255, (byte)MathHelper.Clamp(backgroundItems[i].TempY, 0, 255));
+                                backgroundItems[i].Color = new Color(255, 255, 255, (int)MathHelper.Clamp(backgroundItems[i].TempY, 0, 255));
                                 onRotate += .0005f;
                             }
                             else
@@ -1820,7 +1819,7 @@ namespace DrMazing
                                 backgroundItems[i].TempY = 255;
                                 backgroundItems[i].Scale = .15f + (float)Misc.Util.random.NextDouble() + (float)Misc.Util.random.NextDouble();
                             }
-                            backgroundItems[i].Color = new Color(255, 255, 255, (byte)MathHelper.Clamp(backgroundItems[i].TempY, 0, 255));
+                            backgroundItems[i].Color = new Color(255, 255, 255, (int)MathHelper.Clamp(backgroundItems[i].TempY, 0, 255));
                             times = backgroundItems[i].Position;
                             backgroundItems[i].Scale += backgroundItems[i].Speed / 4;
                             backgroundItems[i].TempY -= 1f;
@@ -2066,7 +2065,7 @@ namespace DrMazing
                 #region display loading
                 if (this._isLoading)
                 {
-                    DrMazing.DisplayManager.SpriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.None);
+                    DrMazing.DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Opaque);
                     DrMazing.DisplayManager.SpriteBatch.Draw(this._loadingScreen, new Rectangle(0, 0, 
                         Game1.Graphics.GraphicsDevice.Viewport.Width, 
                         Game1.Graphics.GraphicsDevice.Viewport.Height), Color.White);
@@ -2228,7 +2227,7 @@ namespace DrMazing
                                     if (GetBadGuyCount() + GetDeadBadGuyCount() < 48 && gameItem.ObjectSettings.Type == ObjectType.BadGuyDuplicator && gameItem.CurrentState != AniState.Dead)
                                     {
                                         this.timerBadGuy += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
-                                        if (gameTime.TotalRealTime.Milliseconds > 0 && this.timerBadGuy > this.badGuyInterval 
+                                        if (gameTime.TotalGameTime.Milliseconds > 0 && this.timerBadGuy > this.badGuyInterval 
                                             && gameItem.CurrentState != AniState.Spawn && gameItem.IsSpawning == false)
                                         {
                                             // A spawn starts only from Idle. IsSpawning stops a
@@ -2244,7 +2243,7 @@ namespace DrMazing
                                         }
                                         if (gameItem.CurrentState != AniState.Spawn)
                                         {
-                                            if (gameTime.TotalRealTime.Milliseconds % 1500 != 1 && gameItem.IsSpawning == false)
+                                            if (gameTime.TotalGameTime.Milliseconds % 1500 != 1 && gameItem.IsSpawning == false)
                                             {
                                                 gameItem.SetState(AniState.Idle);
                                             }

@@ -14,7 +14,7 @@ namespace DrMazing
     /// </summary>
     public class MeltScreen
     {
-        private ResolveTexture2D screenshot;
+        private Texture2D screenshot;
         private Texture2D previous;
         private Color[,] itemColors;
         
@@ -33,15 +33,15 @@ namespace DrMazing
                                      Game1.Graphics.GraphicsDevice.Viewport.Width,
                                      Game1.Graphics.GraphicsDevice.Viewport.Height);
 
-            screenshot = new ResolveTexture2D(Game1.Graphics.GraphicsDevice,
+            screenshot = new Texture2D(Game1.Graphics.GraphicsDevice,
                 Game1.Graphics.GraphicsDevice.Viewport.Width,
-                Game1.Graphics.GraphicsDevice.Viewport.Height,
-                1,
-                Game1.Graphics.GraphicsDevice.DisplayMode.Format);
+                Game1.Graphics.GraphicsDevice.Viewport.Height);
 
             // This copies whatever has been drawn to the back buffer so far, so call it after the
             // frame to capture has been rendered.
-            Game1.Graphics.GraphicsDevice.ResolveBackBuffer(screenshot);
+            Color[] backBuffer = new Color[screenshot.Width * screenshot.Height];
+            Game1.Graphics.GraphicsDevice.GetBackBufferData(backBuffer);
+            screenshot.SetData(backBuffer);
         }
 
         public bool IsFinished()
@@ -65,9 +65,9 @@ namespace DrMazing
                 Game1.Graphics.GraphicsDevice.Viewport.Width, 
                 Game1.Graphics.GraphicsDevice.Viewport.Height);
 
-            // With SpriteBlendMode.None every draw is opaque, so later draws overwrite earlier
+            // With BlendState.Opaque every draw is opaque, so later draws overwrite earlier
             // ones.
-            DisplayManager.SpriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.None);
+            DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Opaque);
 
             // A single texel of the background sheet is stretched across the viewport to fill it
             // with one color.

@@ -7,17 +7,12 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Media;
-using Microsoft.Xna.Framework.Storage;
 
 using GarveLin.Norvitra.Awesome;
-using DrMazing.Misc;
-using DrMazing.Graphics;
-using DrMazing.Levels;
+using Misc;
 using DrMazing;
-using DrMazing.Entities;
 using DrMazing.Input;
 #endregion
 
@@ -224,7 +219,7 @@ namespace DrMazing
 						case MenuStates.Exit:
 								// Game.Exit only requests shutdown, so the code after it in this
 								// frame still runs.
-								Game.Exit();
+								DisplayManager.Game.Exit();
 								DisplayManager.OldKeyPressMapping[DisplayManager.ManagingPause] = DateTime.Now;
 						break;
 						case MenuStates.Credits:

@@ -1,4 +1,3 @@
-using ObsaNo2.Menu;
 
 namespace DrMazing
 {

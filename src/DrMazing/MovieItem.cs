@@ -151,7 +151,7 @@ namespace DrMazing
         /// <value>
         /// The color.
         /// </value>
-        public Microsoft.Xna.Framework.Graphics.Color Color { get; set; }
+        public Microsoft.Xna.Framework.Color Color { get; set; }
 
         /// <summary>
         /// Reads the specified data.
@@ -161,7 +161,7 @@ namespace DrMazing
         {
             // Defaults are reset on every call, so a reused item does not keep the color, scale or
             // rotation of the line read before it.
-            Color = Microsoft.Xna.Framework.Graphics.Color.White;
+            Color = Microsoft.Xna.Framework.Color.White;
             FrameCounter = 0;
             ScaleSize = 1.0f;
             TextScaleSize = 1.0f;

@@ -5,10 +5,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
-using Microsoft.Xna.Framework.Storage;
-using DrMazing.Misc;
-using DrMazing.Screen;
+using Misc;
 
 namespace DrMazing
 {
@@ -525,7 +522,7 @@ namespace DrMazing
                 DisplayManager.SpriteBatch.Begin();
                 // The alpha is clamped into the 0 to 255 range before the cast to byte, so the
                 // value cannot wrap around.
-                DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle((int)oPos.X, (int)oPos.Y, 100, 98), new Rectangle(676, 559, 100, 98), new Color(255, 255, 255, (byte)MathHelper.Clamp(projectile.OffSetX, 0, 255)), projectile.RotationValue, new Vector2(100 / 2, 98 / 2), projectile.Facing, 0f);
+                DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle((int)oPos.X, (int)oPos.Y, 100, 98), new Rectangle(676, 559, 100, 98), new Color(255, 255, 255, (int)MathHelper.Clamp(projectile.OffSetX, 0, 255)), projectile.RotationValue, new Vector2(100 / 2, 98 / 2), projectile.Facing, 0f);
                 DisplayManager.SpriteBatch.End();
                 projectile.RotationValue += 0.005f;
                 if (projectile.DistanceCount >= 0)

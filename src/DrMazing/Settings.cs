@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using DrMazing.Animation;
 using DrMazing;
 using System.Globalization;
 

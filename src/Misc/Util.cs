@@ -152,8 +152,8 @@ namespace Misc
         public static void DrawShadowText(ref SpriteBatch spriteBatch, 
             ref SpriteFont spriteFont, string text, 
             Vector2 position, 
-            Color colorFront, Color colorBack, float scale,
-            Vector2 origin)
+            Color colorFront, Color colorBack, float scale = 1f,
+            Vector2 origin = default(Vector2))
         {
             spriteBatch.DrawString(spriteFont, text, 
                 new Vector2(position.X, position.Y), 

@@ -26,6 +26,11 @@ namespace DrMazing.Input
         public const Buttons Escape = Buttons.Back;
         public const Buttons Start = Buttons.Start;
 
+        public static class InputMaps
+        {
+            public const Buttons StartButton = Start;
+        }
+
         /// <summary>
         /// UpLeft through DownRight are unions of the single directions, so AnyMove equals Up |
         /// Down | Left | Right.
@@ -69,5 +74,25 @@ namespace DrMazing.Input
         {
             return buttons & InputSettings.Any;
         }
+    }
+
+    /// <summary>
+    /// The menus' names for the actions they compare with FromInput.
+    /// </summary>
+    static class InputActions
+    {
+        public const Buttons Action1 = InputSettings.Jump;
+        public const Buttons Action2 = InputSettings.GoBack;
+        public const Buttons UpPress = InputSettings.Up;
+        public const Buttons DownPress = InputSettings.Down;
+    }
+
+    /// <summary>
+    /// The Xbox 360 buttons by colour: A is green, B is red.
+    /// </summary>
+    static class ButtonMappings
+    {
+        public const Buttons Green = Buttons.A;
+        public const Buttons Red = Buttons.B;
     }
 }

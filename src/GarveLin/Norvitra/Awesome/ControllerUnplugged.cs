@@ -77,12 +77,9 @@ namespace GarveLin.Norvitra.Awesome
          // Clears to black first so nothing from the paused game shows around the image.
          DisplayManager.GraphicsDevice.Clear(ClearOptions.Target, Color.Black, 0, 0);
 
-         DisplayManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+         DisplayManager.SpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
          // The image is stretched to the whole viewport whatever its own size.
          DisplayManager.SpriteBatch.Draw(_display, new Rectangle(0, 0, Game1.Graphics.GraphicsDevice.Viewport.Width, Game1.Graphics.GraphicsDevice.Viewport.Height), Color.White);
-         // Depth test is turned off only after Draw is queued; with Immediate sort mode the sprite
-         // is already drawn, and SaveState puts back the device state when End is called.
-         DisplayManager.SpriteBatch.GraphicsDevice.RenderState.DepthBufferEnable = false;
          DisplayManager.SpriteBatch.End();
       }
 

@@ -206,7 +206,6 @@ namespace GarveLin.Norvitra.Awesome
 				new Rectangle(0, 0, _exit.Width, _exit.Height),
 				Color.White, 0, new Vector2(_exit.Width / 2, _exit.Height / 2),
 				0.5f, SpriteEffects.None, 0);
-			DisplayManager.SpriteBatch.GraphicsDevice.RenderState.DepthBufferEnable = true;
 			DisplayManager.SpriteBatch.End();
 
 		}

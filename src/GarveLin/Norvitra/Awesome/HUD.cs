@@ -5,7 +5,7 @@ using DrMazing;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
-using GarveLin.Misc;
+using Misc;
 
 namespace GarveLin.Norvitra.Awesome
 {
@@ -405,9 +405,6 @@ namespace GarveLin.Norvitra.Awesome
                     }
 
                 }
-                // Depth buffering is switched off here but on by the other screens, so whichever
-                // ran last decides the state the next frame starts with.
-                DisplayManager.SpriteBatch.GraphicsDevice.RenderState.DepthBufferEnable = false;
                 DisplayManager.SpriteBatch.End();
                
             }
@@ -428,35 +425,32 @@ namespace GarveLin.Norvitra.Awesome
         public void DisplayString(String info)
         {
             DisplayManager.SpriteBatch.Begin();
-            DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle(10, (Game1.Graphics.GraphicsDevice.Viewport.Height / 2) + 80, (Game1.Graphics.GraphicsDevice.Viewport.Width - 20), 100), new Rectangle(504, 409, 1, 1), new Color(0, 0, 0, (byte)128));
+            DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle(10, (Game1.Graphics.GraphicsDevice.Viewport.Height / 2) + 80, (Game1.Graphics.GraphicsDevice.Viewport.Width - 20), 100), new Rectangle(504, 409, 1, 1), new Color(0, 0, 0, (int)128));
             DisplayManager.SpriteBatch.DrawString(_sf, info, new Vector2(10, (Game1.Graphics.GraphicsDevice.Viewport.Height / 2) + 85), Color.White);
-            DisplayManager.SpriteBatch.GraphicsDevice.RenderState.DepthBufferEnable = true;
             DisplayManager.SpriteBatch.End();
         }
         public void DisplayFail(int continues)
         {
             // SaveState restores the device render states at End, so the full-screen overlays
             // leave the game's own states untouched.
-            DisplayManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
-            DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle(0, 0, Game1.Graphics.GraphicsDevice.Viewport.Width, Game1.Graphics.GraphicsDevice.Viewport.Height), new Rectangle(504, 409, 1, 1), new Color(0, 0, 0, (byte)128));
+            DisplayManager.SpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
+            DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle(0, 0, Game1.Graphics.GraphicsDevice.Viewport.Width, Game1.Graphics.GraphicsDevice.Viewport.Height), new Rectangle(504, 409, 1, 1), new Color(0, 0, 0, (int)128));
             DisplayManager.SpriteBatch.DrawString(_sfExtraLarge, "YOU FAILED!", new Vector2(Game1.Graphics.GraphicsDevice.Viewport.TitleSafeArea.Left+50, (Game1.Graphics.GraphicsDevice.Viewport.Height / 2) + 85), Color.Red);
             DisplayManager.SpriteBatch.DrawString(_sfLarge, "Coninues Left: " + continues, new Vector2(Game1.Graphics.GraphicsDevice.Viewport.TitleSafeArea.Left+50, (Game1.Graphics.GraphicsDevice.Viewport.Height / 2) - 85), Color.White);
             // The button icon sits after the measured width of "Press ", filling the blank gap
             // left inside the prompt string.
             DisplayManager.SpriteBatch.Draw(_aButton, new Rectangle(Game1.Graphics.GraphicsDevice.Viewport.TitleSafeArea.Left+55 + (int)_sf.MeasureString("Press ").X, (Game1.Graphics.GraphicsDevice.Viewport.Height / 2) + 125, _aButton.Width, _aButton.Height), new Color(255, 255, 255, 200));
             DisplayManager.SpriteBatch.DrawString(_sf, "Press        to Continue", new Vector2(Game1.Graphics.GraphicsDevice.Viewport.TitleSafeArea.Left+55, (Game1.Graphics.GraphicsDevice.Viewport.Height / 2) + 125), Color.White);
-            DisplayManager.SpriteBatch.GraphicsDevice.RenderState.DepthBufferEnable = true;
             DisplayManager.SpriteBatch.End(); 
                     
         }
         public void DisplayFailGame(GameTime gameTime)
         {
-            DisplayManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            DisplayManager.SpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
             DisplayManager.SpriteBatch.Draw(_blood, new Rectangle(0, (int)_moveBlood, Game1.Graphics.GraphicsDevice.Viewport.Width, _blood.Height), Color.White);
             // The second splash starts at mid-screen and trails the first by half the call count,
             // so it falls at 1.2 + 0.5 px per call.
             DisplayManager.SpriteBatch.Draw(_blood2, new Rectangle(Game1.Graphics.GraphicsDevice.Viewport.Width / 2, (int)(_moveBlood + (_moveBloodCount / 2)), _blood2.Width, _blood2.Height), Color.White);
-            DisplayManager.SpriteBatch.GraphicsDevice.RenderState.DepthBufferEnable = true;
             // The falling blood moves 1.2 px per call for 600 calls, about 720 px, from its start
             // at -1000; the text and button prompt only appear once the 600 calls have passed. The
             // counter is never reset here, so a second game over shows the finished screen at
@@ -484,9 +478,8 @@ namespace GarveLin.Norvitra.Awesome
                 GC.Collect();
                 _hasCollect = true;
             }
-            DisplayManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            DisplayManager.SpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
             DisplayManager.SpriteBatch.Draw(_loadingScreen, new Rectangle(0, 0, Game1.Graphics.GraphicsDevice.Viewport.Width, Game1.Graphics.GraphicsDevice.Viewport.Height), Color.White);
-            DisplayManager.SpriteBatch.GraphicsDevice.RenderState.DepthBufferEnable = false;
             DisplayManager.SpriteBatch.End();
 
             
@@ -511,8 +504,8 @@ namespace GarveLin.Norvitra.Awesome
 
             counterTimer1 += gameTime.ElapsedGameTime.Milliseconds;
             counterTimer2 += gameTime.ElapsedGameTime.Milliseconds;
-            DisplayManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
-            DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle(0, 0, Game1.Graphics.GraphicsDevice.Viewport.Width, Game1.Graphics.GraphicsDevice.Viewport.Height), new Rectangle(504, 409, 1, 1), new Color(0, 0, 0, (byte)128));
+            DisplayManager.SpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
+            DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle(0, 0, Game1.Graphics.GraphicsDevice.Viewport.Width, Game1.Graphics.GraphicsDevice.Viewport.Height), new Rectangle(504, 409, 1, 1), new Color(0, 0, 0, (int)128));
 
             Util.DrawShadowText(ref DisplayManager.SpriteBatch, ref _sfExtraLarge, "LEVEL COMPLETE!", new Vector2
                 (Game1.Graphics.GraphicsDevice.Viewport.Width / 2, 85),
@@ -592,15 +585,13 @@ namespace GarveLin.Norvitra.Awesome
                 DisplayManager.SpriteBatch.DrawString(_sf, "Press       to Continue", new Vector2(Game1.Graphics.GraphicsDevice.Viewport.TitleSafeArea.Left + 55, (Game1.Graphics.GraphicsDevice.Viewport.Height / 2) + 125), Color.White);
                 DisplayManager.SpriteBatch.Draw(_aButton, new Rectangle(Game1.Graphics.GraphicsDevice.Viewport.TitleSafeArea.Left + 55 + (int)_sf.MeasureString("Press ").X, (Game1.Graphics.GraphicsDevice.Viewport.Height / 2) + 125, _aButton.Width, _aButton.Height), new Color(255, 255, 255, 200));
             }
-            DisplayManager.SpriteBatch.GraphicsDevice.RenderState.DepthBufferEnable = true;
             DisplayManager.SpriteBatch.End(); 
 
         }
         public void SetDisplayDestroyAll()
         {
-            DisplayManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            DisplayManager.SpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
             DisplayManager.SpriteBatch.Draw(_clearLevelTexture, new Rectangle(Game1.Graphics.GraphicsDevice.Viewport.Width / 2 + 125, Game1.Graphics.GraphicsDevice.Viewport.Height / 2 - 125, _clearLevelTexture.Width, _clearLevelTexture.Height), new Color(255, 255, 255, 200));
-            DisplayManager.SpriteBatch.GraphicsDevice.RenderState.DepthBufferEnable = true;
             DisplayManager.SpriteBatch.End();
         }
         /// <summary>

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Storage;
 using DrMazing;
 using DrMazing.Input;
 
@@ -162,9 +161,6 @@ namespace GarveLin.Norvitra.Awesome
 			
 			DisplayManager.SpriteBatch.Draw(_bButton, new Rectangle(Game1.Graphics.GraphicsDevice.Viewport.Width / 2 - 120, safePos.Bottom - 140, _bButton.Width, _bButton.Height), Color.White);
 
-            // Turned off before End so that depth testing is disabled in the render state left
-            // after this batch.
-            DisplayManager.SpriteBatch.GraphicsDevice.RenderState.DepthBufferEnable = false;
             DisplayManager.SpriteBatch.End();
         }
 	}

@@ -237,9 +237,7 @@ namespace GarveLin.Norvitra.Awesome
             TimeSpan elapsed = TimeSpan.FromTicks((delta * 10000000 / System.Diagnostics.Stopwatch.Frequency));
 
             // Use the precomputed GameTime object that we cached inside the load screen object.
-            return new GameTime(loadStartTime.TotalRealTime + elapsed,
-                                elapsed,
-                                loadStartTime.TotalGameTime + elapsed,
+            return new GameTime(loadStartTime.TotalGameTime + elapsed,
                                 elapsed);
         }
 

@@ -1,5 +1,4 @@
 using DrMazing;
-using DrMazing.Helpers;
 using DrMazing.Input;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
@@ -137,7 +136,7 @@ namespace GarveLin.Norvitra.Awesome
                     }
                 }
                 //Checks for Input to close Menu 
-                if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping["hero"])) == ((uint)Buttons.B) && timeDiff.TotalMilliseconds > _timeDiffSize)
+                if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping["hero"])) == Buttons.B && timeDiff.TotalMilliseconds > _timeDiffSize)
                 {
                     DisplayManager.RemoveScreen(this);
                     return;
@@ -153,8 +152,8 @@ namespace GarveLin.Norvitra.Awesome
                     return;
                 }
                 //Checks for Input to swap the characters
-                if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping["hero"])) == ((uint)(Buttons.DPadLeft | Buttons.LeftThumbstickLeft)) ||
-                    InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping["hero"])) == ((uint)(Buttons.DPadRight | Buttons.LeftThumbstickRight)))
+                if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping["hero"])) == (Buttons.DPadLeft | Buttons.LeftThumbstickLeft) ||
+                    InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping["hero"])) == (Buttons.DPadRight | Buttons.LeftThumbstickRight))
                 {
                     // The 250 ms gap stops one held press from toggling the character every frame.
                     if (timeDiff.TotalMilliseconds > _timeDiffSize)
@@ -163,7 +162,7 @@ namespace GarveLin.Norvitra.Awesome
                         DrMazing.DisplayManager.OldKeyPressMapping["hero"] = DateTime.Now;
                     }
                 }
-                if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping["hero"])) == ((uint)Buttons.A) && timeDiff.TotalMilliseconds > _timeDiffSize)
+                if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping["hero"])) == Buttons.A && timeDiff.TotalMilliseconds > _timeDiffSize)
                 {
                     // PlayerMapping is only rewritten when the characters are swapped. Otherwise
                     // the existing mapping is kept.
@@ -182,7 +181,7 @@ namespace GarveLin.Norvitra.Awesome
                     DrMazing.DisplayManager.OldKeyPressMapping["hero"] = DateTime.Now;
                 }
                 //Checks for Input to close Menu 
-                if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping["hero"])) == ((uint)Buttons.B) && timeDiff.TotalMilliseconds > _timeDiffSize)
+                if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping["hero"])) == Buttons.B && timeDiff.TotalMilliseconds > _timeDiffSize)
                 {
                     DisplayManager.RemoveScreen(this);
                     DrMazing.DisplayManager.OldKeyPressMapping["hero"] = DateTime.Now;
@@ -234,7 +233,6 @@ namespace GarveLin.Norvitra.Awesome
                 DrMazing.DisplayManager.SpriteBatch.Draw(_Player2Select, new Rectangle(0, 0, Game1.Graphics.GraphicsDevice.Viewport.Width, Game1.Graphics.GraphicsDevice.Viewport.Height), Color.White);
             }
             
-            DrMazing.DisplayManager.SpriteBatch.GraphicsDevice.RenderState.DepthBufferEnable = false;
             DrMazing.DisplayManager.SpriteBatch.End();
         }
 

@@ -133,10 +133,9 @@ namespace GarveLin.Norvitra.Awesome
         public override void Draw(GameTime gameTime)
         {
             DisplayManager.GraphicsDevice.Clear(ClearOptions.Target, Color.Black, 0, 0);
-			DisplayManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+			DisplayManager.SpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
 
             DisplayManager.SpriteBatch.Draw(_buyGame, new Rectangle(0, 0, Game1.Graphics.GraphicsDevice.Viewport.Width, Game1.Graphics.GraphicsDevice.Viewport.Height), Color.White);
-            DisplayManager.SpriteBatch.GraphicsDevice.RenderState.DepthBufferEnable = false;
             DisplayManager.SpriteBatch.End();
         }
     }
