@@ -212,7 +212,7 @@ namespace DrMazing
 				}
 				else if (GetCurrentState() != MenuStates.Start)
 				{
-					if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[DisplayManager.ManagingPause])) == InputActions.Action1 && diff.Milliseconds > _timeDiffSize)
+					if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[DisplayManager.ManagingPause])) == InputActions.Action1 && diff.TotalMilliseconds > _timeDiffSize)
 					{
 						switch (GetCurrentState())
 						{
@@ -297,12 +297,12 @@ namespace DrMazing
 					}
 					
 					// B on the quit confirmation goes back to the resume list.
-					if (highlight == 4 && InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[DisplayManager.ManagingPause])) == InputActions.Action2 && diff.Milliseconds > _timeDiffSize)
+					if (highlight == 4 && InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[DisplayManager.ManagingPause])) == InputActions.Action2 && diff.TotalMilliseconds > _timeDiffSize)
 					{
 						SetResumeState();
 						DisplayManager.OldKeyPressMapping[DisplayManager.ManagingPause] = DateTime.Now;
 					}
-					if (highlight == 5 && InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[DisplayManager.ManagingPause])) == InputActions.Action1 && diff.Milliseconds > _timeDiffSize)
+					if (highlight == 5 && InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[DisplayManager.ManagingPause])) == InputActions.Action1 && diff.TotalMilliseconds > _timeDiffSize)
 					{
 						DisplayManager.OldKeyPressMapping[DisplayManager.ManagingPause] = DateTime.Now;
 						if (!Guide.IsVisible)
@@ -315,7 +315,7 @@ namespace DrMazing
 						highlight = 8;
 						subhighlight = 0;		
 					}
-					if (highlight == 5 && InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[DisplayManager.ManagingPause])) == InputActions.Action2 && diff.Milliseconds > _timeDiffSize)
+					if (highlight == 5 && InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[DisplayManager.ManagingPause])) == InputActions.Action2 && diff.TotalMilliseconds > _timeDiffSize)
 					{
 						// B on the sign-in prompt returns to the list saved in previousState by
 						// the last Set* call.
@@ -326,7 +326,7 @@ namespace DrMazing
 					
 					// A while in state 8 retries the purchase once the guide has closed. If buying
 					// is still not allowed, the prompt (5) is shown again.
-					if (highlight == 8 && InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[DisplayManager.ManagingPause])) == InputActions.Action1 && diff.Milliseconds > _timeDiffSize && _isSigningIn)
+					if (highlight == 8 && InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[DisplayManager.ManagingPause])) == InputActions.Action1 && diff.TotalMilliseconds > _timeDiffSize && _isSigningIn)
 					{
 						if (!Guide.IsVisible)
 						{
@@ -352,7 +352,7 @@ namespace DrMazing
 						DisplayManager.OldKeyPressMapping[DisplayManager.ManagingPause] = DateTime.Now;
 					}
 					
-					if (highlight == 8 && InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[DisplayManager.ManagingPause])) == InputActions.Action2 && diff.Milliseconds > _timeDiffSize && !Guide.IsVisible)
+					if (highlight == 8 && InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[DisplayManager.ManagingPause])) == InputActions.Action2 && diff.TotalMilliseconds > _timeDiffSize && !Guide.IsVisible)
 					{
 						highlight = 0;//back to main menu
                         subhighlight = 0;
@@ -362,7 +362,7 @@ namespace DrMazing
 					// B on either main list goes back to the Press Start screen.
 					if (highlight == 2 || highlight == 6)
 					{
-						if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[DisplayManager.ManagingPause])) == InputActions.Action2 && diff.Milliseconds > _timeDiffSize)
+						if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[DisplayManager.ManagingPause])) == InputActions.Action2 && diff.TotalMilliseconds > _timeDiffSize)
 						{
 							highlight = 0;
 							subhighlight = 0;
@@ -370,12 +370,12 @@ namespace DrMazing
 						}
 					}
 					
-					if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[DisplayManager.ManagingPause])) == InputActions.UpPress && diff.Milliseconds > _timeDiffSize)
+					if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[DisplayManager.ManagingPause])) == InputActions.UpPress && diff.TotalMilliseconds > _timeDiffSize)
 					{
 						MoveStateUp();
 						DisplayManager.OldKeyPressMapping[DisplayManager.ManagingPause] = DateTime.Now;
 					}
-					if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[DisplayManager.ManagingPause])) == InputActions.DownPress && diff.Milliseconds > _timeDiffSize)
+					if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[DisplayManager.ManagingPause])) == InputActions.DownPress && diff.TotalMilliseconds > _timeDiffSize)
 					{
 						MoveStateDown();
 						DisplayManager.OldKeyPressMapping[DisplayManager.ManagingPause] = DateTime.Now;

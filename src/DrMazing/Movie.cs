@@ -242,9 +242,9 @@ namespace DrMazing
             DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             if (_image != null)
             {
-                // Centred items are centred on the screen's width at their Y; left ones start at X,Y.
+                // A centred picture sits in the middle of the screen; a left one starts at X,Y.
                 Vector2 origin = item.ImageAlign == ImageAlignment.Center ? new Vector2(_image.Width / 2, _image.Height / 2) : Vector2.Zero;
-                Vector2 position = item.ImageAlign == ImageAlignment.Center ? new Vector2(viewport.Width / 2, item.Y) : new Vector2(item.X, item.Y);
+                Vector2 position = item.ImageAlign == ImageAlignment.Center ? new Vector2(viewport.Width / 2, viewport.Height / 2) : new Vector2(item.X, item.Y);
                 if (item.ImageType == ImageDisplayType.Blur)
                 {
                     // Blur draws faint copies a few pixels to each side of the picture.
@@ -263,6 +263,7 @@ namespace DrMazing
             if (!String.IsNullOrEmpty(item.Text))
             {
                 SpriteFont font = FontFor(item.FontSize);
+                // Centred text is centred on the screen's width at its Y; left text starts at X,Y.
                 Vector2 origin = item.TextAlign == TextAlignment.Center ? font.MeasureString(item.Text) / 2 : Vector2.Zero;
                 Vector2 position = item.TextAlign == TextAlignment.Center ? new Vector2(viewport.Width / 2, item.Y) : new Vector2(item.X, item.Y);
                 Util.DrawShadowText(ref DrMazing.DisplayManager.SpriteBatch, ref font, item.Text, position,

@@ -57,9 +57,7 @@ namespace GarveLin.Norvitra.Awesome
                     peterSlayerKeyPress = DisplayManager.OldKeyPressMapping["hero2"];
                     diff = DateTime.Now.Subtract(DisplayManager.OldKeyPressMapping["hero"]);
                 }
-                // TimeSpan.Milliseconds is only the 0 to 999 component, not the total. A press
-                // exactly 1.1 s after the last one reads 100 and is ignored.
-                if(InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping["hero"])) == ButtonMappings.Green && diff.Milliseconds > _timeDiffSize)
+                if(InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping["hero"])) == ButtonMappings.Green && diff.TotalMilliseconds > _timeDiffSize)
                 {
                     // The marketplace opens only when this controller's profile may buy and the
                     // Guide is not already shown. Otherwise a permission-error popup replaces this
@@ -82,7 +80,7 @@ namespace GarveLin.Norvitra.Awesome
 
             if (DisplayManager._hasTwoPlayers)
             {
-                if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping["hero2"])) == ButtonMappings.Green && diff.Milliseconds > _timeDiffSize)
+                if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping["hero2"])) == ButtonMappings.Green && diff.TotalMilliseconds > _timeDiffSize)
                 {
                     if (Util.CanBuyGame(Game1.ControllerMapping["hero2"]) && !Guide.IsVisible)
                     {
@@ -102,13 +100,13 @@ namespace GarveLin.Norvitra.Awesome
                 }
             }
             // The Red button exits the whole game from the trial purchase screen.
-            if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping["hero"])) == ButtonMappings.Red && diff.Milliseconds > _timeDiffSize)
+            if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping["hero"])) == ButtonMappings.Red && diff.TotalMilliseconds > _timeDiffSize)
             {
                     DisplayManager.Game.Exit();
             }
                 if (DisplayManager._hasTwoPlayers)
                 {
-                    if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping["hero2"])) == ButtonMappings.Red && diff.Milliseconds > _timeDiffSize)
+                    if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping["hero2"])) == ButtonMappings.Red && diff.TotalMilliseconds > _timeDiffSize)
                     {
                         DisplayManager.Game.Exit();
                     }
