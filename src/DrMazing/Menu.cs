@@ -359,10 +359,11 @@ namespace DrMazing
 						DisplayManager.OldKeyPressMapping[DisplayManager.ManagingPause] = DateTime.Now;
 					}
 					
-					// B on either main list goes back to the Press Start screen.
+					// B on either main list goes back to the Press Start screen. The press time is
+					// read again, so the B that just closed the sign-in prompt is not taken twice.
 					if (highlight == 2 || highlight == 6)
 					{
-						if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[DisplayManager.ManagingPause])) == InputActions.Action2 && diff.TotalMilliseconds > _timeDiffSize)
+						if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[DisplayManager.ManagingPause])) == InputActions.Action2 && (DateTime.Now - DisplayManager.OldKeyPressMapping[DisplayManager.ManagingPause]).TotalMilliseconds > _timeDiffSize)
 						{
 							highlight = 0;
 							subhighlight = 0;

@@ -139,6 +139,7 @@ namespace GarveLin.Norvitra.Awesome
                 if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping["hero"])) == Buttons.B && timeDiff.TotalMilliseconds > _timeDiffSize)
                 {
                     DisplayManager.RemoveScreen(this);
+                    DrMazing.DisplayManager.OldKeyPressMapping["hero"] = DateTime.Now;
                     return;
                 }
             }
