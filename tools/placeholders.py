@@ -9,7 +9,8 @@ Missions col 2 under MissionImageData\\, Movie col 0, Credits icons\\ rows), siz
 that use it; a short silent SoundEffect for each Audio\\ sound; and each Song as an .xnb that
 points at the committed Audio/silence.ogg (1 s, made once with oggenc). Re-run it after the
 CSVs change; it deletes nothing. The fonts under Fonts/ are not written here: they were built once
-with dotnet-mgcb 3.8.3 (TextureFormat=Color, compressed) from Debian's DejaVu fonts, characters
+with dotnet-mgcb 3.8.3 (TextureFormat=Color, PremultiplyAlpha=False as XNA 3.1's content was
+not premultiplied, compressed) from Debian's DejaVu fonts, characters
 32-126 and 169, DefaultCharacter '?': Miramonte 14, Miramonte18 18, MiramonteLarge 24,
 MiramonteExtraLarge 36, MiramonteJumbo 48 (DejaVuSans), MiramonteBold 24 (DejaVuSans-Bold),
 MiramonteItalicBold 18 (DejaVuSans-BoldOblique).

@@ -36,7 +36,7 @@ namespace DrMazing
         /// </summary>
         public void DisplayDebugger(IGameObject2D item, int visibleCount, List<int> deadIDs)
         {
-            DisplayManager.SpriteBatch.Begin();
+            DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             Util.DrawShadowText(ref DisplayManager.SpriteBatch, ref _sf, item.CameraPosition.X + "," + item.CameraPosition.Y, new Vector2(230, 230), Color.Black, Color.White, 1, Vector2.Zero);
             Util.DrawShadowText(ref DisplayManager.SpriteBatch, ref _sf, item.Position.X + "," + item.Position.Y, new Vector2(230, 250), Color.Black, Color.White, 1, Vector2.Zero);

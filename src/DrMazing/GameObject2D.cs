@@ -789,7 +789,7 @@ namespace DrMazing
                }
             }
             origin = new Vector2(LevelController.TextureData[ObjectSettings.ModelName].Dimensions.X / 2, LevelController.TextureData[ObjectSettings.ModelName].Dimensions.Y / 2);
-            DisplayManager.SpriteBatch.Begin();
+            DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             // While dying the sprite is drawn only when the counter, which runs 0 to 9, is 1 or 7,
             // which makes it blink.
             if (CurrentState != AniState.Dying ||

@@ -305,7 +305,7 @@ namespace DrMazing
             // frame for FrameCount frames, then completes.
             if (_frameCountLimit > 0)
             {
-                DisplayManager.SpriteBatch.Begin();
+                DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle((int)_position.X, (int)_position.Y, 34, 35), new Rectangle(960, 1195, 34, 35), new Microsoft.Xna.Framework.Color(255, 255, 255, 255));
                 DisplayManager.SpriteBatch.End();
                 _frameCountLimit--;
@@ -321,7 +321,7 @@ namespace DrMazing
             Vector2 position = new Vector2(_x, _y);
             position = camera.TransformLevel(position, 1);
 
-            DisplayManager.SpriteBatch.Begin();
+            DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             DisplayManager.SpriteBatch.Draw(_currentTexture,new Rectangle((int)position.X, (int)position.Y, _currentTexture.Width, _currentTexture.Height), new Microsoft.Xna.Framework.Color(255, 255, 255, 255));
             DisplayManager.SpriteBatch.End();
         }
@@ -330,7 +330,7 @@ namespace DrMazing
         {
             Vector2 position = new Vector2(_x, _y);
             position = camera.TransformLevel(position, 1);
-            DisplayManager.SpriteBatch.Begin();
+            DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             // The sine argument is tiny (count² + 10 over 360, in degrees), so the sideways wobble
             // is well under a pixel. The rise comes from offSet, which grows by 1 each frame.
             _position = new Vector2(((int)position.X + (float)Math.Sin(MathHelper.ToRadians((_frameCountLimit * _frameCountLimit + 10) / 360F))), (int)(position.Y - offSet));
@@ -367,7 +367,7 @@ namespace DrMazing
             {
                 Vector2 position = new Vector2(_x, _y);
                 position = camera.TransformLevel(position, 1);
-                DisplayManager.SpriteBatch.Begin();
+                DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 DisplayManager.SpriteBatch.Draw(LevelController.InteractionTextureData["wormhole"],
                                                 new Vector2((float)position.X, (float)position.Y),
                                                 new Rectangle(0, 0, LevelController.InteractionTextureData["wormhole"].Width, LevelController.InteractionTextureData["wormhole"].Height),
@@ -395,7 +395,7 @@ namespace DrMazing
         {
             Vector2 position = new Vector2(_x, _y);
             position = camera.TransformLevel(position, 1);
-            DisplayManager.SpriteBatch.Begin();
+            DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             // X drifts by offSet, which moves 4 pixels per frame toward the facing side; Y rises
             // by |sin(frames)| * frames + 10. With a count of 90 the head starts 100 pixels above
             // the anchor and falls back to 10 above as the count runs down in steps of 8.
@@ -493,7 +493,7 @@ namespace DrMazing
                 int pixelX = LevelController.TextureData["bodyParts"].TextureInfo[modelName + _states[i]][1] * (int)LevelController.TextureData["bodyParts"].Dimensions.X;
                 _sourceRectangle = new Rectangle(pixelX, pixelY, (int)LevelController.TextureData["bodyParts"].Dimensions.X, (int)LevelController.TextureData["bodyParts"].Dimensions.Y);
                     
-                DisplayManager.SpriteBatch.Begin();
+                DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
                 DisplayManager.SpriteBatch.Draw(LevelController.TextureData["bodyParts"].Texture,
                                                 new Vector2(_position.X, position.Y + 15),

@@ -1650,7 +1650,7 @@ namespace DrMazing
 
                 if (projectile.Start < 120)
                 {
-                    DrMazing.DisplayManager.SpriteBatch.Begin();
+                    DrMazing.DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                     DrMazing.DisplayManager.SpriteBatch.Draw(
                             BackgroundTextureData[@"BackgroundObjects\backgroundItems"],
                             position,
@@ -1709,7 +1709,7 @@ namespace DrMazing
                 }
                 else if (projectile.TempY >= 120 && projectile.TempY <= 160)
                 {
-                    DrMazing.DisplayManager.SpriteBatch.Begin();
+                    DrMazing.DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                     DrMazing.DisplayManager.SpriteBatch.Draw(InteractionTextureData[@"BackgroundObjects\backgroundItems"],
                         new Rectangle((int)(position.X * 0.88), (int)(position.Y + 10), 186, 183),
                         new Rectangle(732, 1168, 86, 83), new Color(255, 255, 255, 255));
@@ -1922,7 +1922,7 @@ namespace DrMazing
                             ((backgroundItems[i].ImageMovementSetting == ImageMovement.MoveX ||
                               backgroundItems[i].ImageMovementSetting == ImageMovement.MoveY) && Util.WithinXPosition(userPosition, times, Game1.Graphics.GraphicsDevice.Viewport.Width * 2.5f)))
                         {
-                            DrMazing.DisplayManager.SpriteBatch.Begin();
+                            DrMazing.DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                             DrMazing.DisplayManager.SpriteBatch.Draw(BackgroundTextureData[backgroundItems[i].Name],
                                 times, new Rectangle((int)backgroundItems[i].TexturePosition.X,
                                 (int)backgroundItems[i].TexturePosition.Y,

@@ -578,7 +578,7 @@ namespace DrMazing
 			}
 			DisplayManager.GraphicsDevice.Clear(ClearOptions.Target, Color.Black, 0, 0);
 			
-			DisplayManager.SpriteBatch.Begin();
+			DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 			
 			// The wide strip is offset by the viewport width minus 400 plus xPosition, so that it
 			// scrolls behind the title image.

@@ -401,7 +401,7 @@ namespace DrMazing
                     {
                         rect = new Rectangle(443, 238, 98, 102);
                     }
-                    DisplayManager.SpriteBatch.Begin();
+                    DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                     DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle((int)newPos.X, (int)newPos.Y, rect.Width, rect.Height), new Rectangle(rect.X, rect.Y, rect.Width, rect.Height), new Color(255, 255, 255, 255), projectile.RotationValue, new Vector2(rect.Width / 2, rect.Height / 2), projectile.Facing, 0f);
                     DisplayManager.SpriteBatch.End();
                     projectile.RotationValue += 0.01f;
@@ -452,7 +452,7 @@ namespace DrMazing
                 newPos = new Vector2((int)(oPos.X + projectile.OffSetX), (int)(oPos.Y + projectile.OffSetY));
                 if (projectile.DistanceCount > 20 && projectile.DistanceCount < 120)
                 {
-                    DisplayManager.SpriteBatch.Begin();
+                    DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                     DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle((int)newPos.X, (int)newPos.Y, 169, 104), new Rectangle(5, 23, 169, 104), new Color(255, 255, 255, 255), projectile.RotationValue, new Vector2(169 / 2, 104 / 2), projectile.Facing, 0f);
                     DisplayManager.SpriteBatch.End();
                     projectile.RotationValue += 0.05f;
@@ -493,7 +493,7 @@ namespace DrMazing
                 }
                 else if (projectile.DistanceCount >= 120 && projectile.DistanceCount <= 160)
                 {
-                    DisplayManager.SpriteBatch.Begin();
+                    DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                     // The explosion source is an 86x83 region drawn into a 186x183 box, so it
                     // appears about twice as large. X is scaled by 0.88 in screen space, so the
                     // shift depends on where the ship is on screen.
@@ -519,7 +519,7 @@ namespace DrMazing
             // over which the alpha goes from 128 to 1.
             if (projectile.DistanceCount < 128)
             {
-                DisplayManager.SpriteBatch.Begin();
+                DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 // The alpha is clamped into the 0 to 255 range before the cast to byte, so the
                 // value cannot wrap around.
                 DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle((int)oPos.X, (int)oPos.Y, 100, 98), new Rectangle(676, 559, 100, 98), new Color(255, 255, 255, (int)MathHelper.Clamp(projectile.OffSetX, 0, 255)), projectile.RotationValue, new Vector2(100 / 2, 98 / 2), projectile.Facing, 0f);
@@ -562,7 +562,7 @@ namespace DrMazing
 
             if (projectile.DistanceCount < 50)
             {
-                DisplayManager.SpriteBatch.Begin();
+                DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle((int)(projectile.CurrentPosition.X + adjust.X), (int)(projectile.CurrentPosition.Y + adjust.Y), 52, 12), new Rectangle(762, 1105, 52, 12), new Color(255, 255, 255, 255));
                 Vector2 newPos = Vector2.Zero;
                 if (projectile.Facing == SpriteEffects.None)
@@ -600,7 +600,7 @@ namespace DrMazing
 
             if (projectile.DistanceCount < 50)
             {
-                DisplayManager.SpriteBatch.Begin();
+                DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle((int)(projectile.CurrentPosition.X + adjust.X), (int)(projectile.CurrentPosition.Y + adjust.Y), 51, 24), new Rectangle(889, 1196, 51, 24), new Color(255, 255, 255, 255));
                 Vector2 newPos = Vector2.Zero;
                 if (projectile.Facing == SpriteEffects.None)
@@ -638,7 +638,7 @@ namespace DrMazing
 
             if (projectile.DistanceCount < 100)
             {
-                DisplayManager.SpriteBatch.Begin();
+                DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle((int)(projectile.CurrentPosition.X + adjust.X), (int)(projectile.CurrentPosition.Y + adjust.Y), 26, 27), new Rectangle(979, 1103, 26, 27), new Color(255, 255, 255, 255), projectile.RotationValue, new Vector2(26 / 2, 27 / 2), projectile.Facing, 0f);
                 Vector2 newPos = Vector2.Zero;
                 if (projectile.Facing == SpriteEffects.None)
@@ -677,7 +677,7 @@ namespace DrMazing
 
             if (projectile.DistanceCount < 100)
             {
-                DisplayManager.SpriteBatch.Begin();
+                DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 // The large fireball uses the small fireball's sprite at scale 3, which is why its
                 // hit radius in HasHit is larger.
                 DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Vector2(projectile.CurrentPosition.X + (int)adjust.X, projectile.CurrentPosition.Y + (int)adjust.Y), new Rectangle(979, 1103, 26, 27), new Color(255, 255, 255, 255), projectile.RotationValue, new Vector2(26 / 2, 27 / 2), 3, projectile.Facing, 0f);
@@ -719,7 +719,7 @@ namespace DrMazing
 
             if (projectile.DistanceCount < 100)
             {
-                DisplayManager.SpriteBatch.Begin();
+                DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Vector2((int)(projectile.CurrentPosition.X + adjust.X), (int)(projectile.CurrentPosition.Y + adjust.Y)), new Rectangle(846, 1181, 20, 52), new Color(255, 255, 255, 255), 0f, new Vector2(10, 26), projectile.ScaleValue, projectile.Facing, 0f);
 
                 // The scale changes by the fraction of the 2-second scaleIn that this frame took.
@@ -792,7 +792,7 @@ namespace DrMazing
 
                     if (projectile.DistanceCount < 360)
                     {
-                        DisplayManager.SpriteBatch.Begin();
+                        DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                         // The shadow is the same sprite, tinted black at alpha 85, turned 3.2
                         // radians and squashed to half height. It sits 50 below the start, so it
                         // stays on the ground as the grenade flies.
@@ -824,7 +824,7 @@ namespace DrMazing
                 // frames, when HitCounter reaches 4.
                 if ((projectile.IsHit == true) || (projectile.DistanceCount >= 360 && projectile.DistanceCount <= 400))
                 {
-                    DisplayManager.SpriteBatch.Begin();
+                    DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                     DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle((int)newPos.X, (int)newPos.Y, 86, 83), new Rectangle(732, 1168, 86, 83), new Color(255, 255, 255, 255));
                     DisplayManager.SpriteBatch.End();
                     projectile.CurrentPosition = newPos;
@@ -894,7 +894,7 @@ namespace DrMazing
                     up = (int)(360 - projectile.DistanceCount);
                 }
                 newPos = new Vector2((int)(oPos.X + projectile.OffSet - Math.Abs(Math.Cos(MathHelper.ToRadians(up)))), (int)(oPos.Y - (Math.Abs(Math.Sin(MathHelper.ToRadians(up)) * up + (10)))));
-                DisplayManager.SpriteBatch.Begin();
+                DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle((int)newPos.X, (int)projectile.StartPosition.Y + 50, spriteSheetLocation.Width, spriteSheetLocation.Height / 2), new Rectangle(spriteSheetLocation.X, spriteSheetLocation.Y, spriteSheetLocation.Width, spriteSheetLocation.Height), new Color(0, 0, 0, 85), 3.2f, new Vector2(spriteSheetLocation.Width / 2, spriteSheetLocation.Height), SpriteEffects.None, 0f);
                 DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle((int)newPos.X, (int)newPos.Y, spriteSheetLocation.Width, spriteSheetLocation.Height), new Rectangle(spriteSheetLocation.X, spriteSheetLocation.Y, spriteSheetLocation.Width, spriteSheetLocation.Height), new Color(255, 255, 255, 255));
                 DisplayManager.SpriteBatch.End();
@@ -971,7 +971,7 @@ namespace DrMazing
                 if (projectile.DistanceCount < 60)
                 {
 
-                    DisplayManager.SpriteBatch.Begin();
+                    DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                     DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle((int)newPos.X, (int)newPos.Y, 21, 21), new Rectangle(893, 1105, 21, 21), new Color(255, 255, 255, 255), 0f, new Vector2(21 / 2, 21 / 2), projectile.Facing, 0f);
                     DisplayManager.SpriteBatch.End();
                     if (projectile.DistanceCount >= 0)
@@ -982,7 +982,7 @@ namespace DrMazing
                 }
                 else if (projectile.DistanceCount >= 60 && projectile.DistanceCount <= 80)
                 {
-                    DisplayManager.SpriteBatch.Begin();
+                    DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                     DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle((int)(newPos.X * 0.88), (int)(newPos.Y - up), 86, 83), new Rectangle(732, 1168, 86, 83), new Color(255, 255, 255, 255));
                     DisplayManager.SpriteBatch.End();
                 }
@@ -1025,7 +1025,7 @@ namespace DrMazing
                 newPos = new Vector2((int)(oPos.X + projectile.OffSetX), (int)(oPos.Y + projectile.OffSetY));
                 if (projectile.DistanceCount > 20 && projectile.DistanceCount < 60)
                 {
-                    DisplayManager.SpriteBatch.Begin();
+                    DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                     DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle((int)newPos.X, (int)newPos.Y, 21, 20), new Rectangle(940, 1106, 21, 20), new Color(255, 255, 255, 255), 0f, new Vector2(21 / 2, 20 / 2), projectile.Facing, 0f);
                     DisplayManager.SpriteBatch.End();
                     if (projectile.DistanceCount >= 0)
@@ -1036,7 +1036,7 @@ namespace DrMazing
                 }
                 else if (projectile.DistanceCount >= 60 && projectile.DistanceCount <= 80)
                 {
-                    DisplayManager.SpriteBatch.Begin();
+                    DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                     DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle((int)(newPos.X * 0.88), (int)(newPos.Y - up), 86, 83), new Rectangle(732, 1168, 86, 83), new Color(255, 255, 255, 255));
                     DisplayManager.SpriteBatch.End();
                 }

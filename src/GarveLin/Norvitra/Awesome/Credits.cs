@@ -138,7 +138,7 @@ namespace GarveLin.Norvitra.Awesome
 		public override void Draw(GameTime gameTime)
 		{
 			DisplayManager.GraphicsDevice.Clear(ClearOptions.Target, Color.Black, 0f, 0);
-			DisplayManager.SpriteBatch.Begin();
+			DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
 			DisplayManager.SpriteBatch.Draw(_background,
 					new Vector2(Game1.Graphics.GraphicsDevice.Viewport.Width / 2,

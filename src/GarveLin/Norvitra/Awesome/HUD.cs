@@ -151,7 +151,7 @@ namespace GarveLin.Norvitra.Awesome
             if (!disposed)
             {
                 Rectangle TitleSafeRectangle = Game1.Graphics.GraphicsDevice.Viewport.TitleSafeArea;
-                DisplayManager.SpriteBatch.Begin();
+                DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                
                  //  Left health bar 
                 DisplayManager.SpriteBatch.Draw(
@@ -424,7 +424,7 @@ namespace GarveLin.Norvitra.Awesome
         
         public void DisplayString(String info)
         {
-            DisplayManager.SpriteBatch.Begin();
+            DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle(10, (Game1.Graphics.GraphicsDevice.Viewport.Height / 2) + 80, (Game1.Graphics.GraphicsDevice.Viewport.Width - 20), 100), new Rectangle(504, 409, 1, 1), new Color(0, 0, 0, (int)128));
             DisplayManager.SpriteBatch.DrawString(_sf, info, new Vector2(10, (Game1.Graphics.GraphicsDevice.Viewport.Height / 2) + 85), Color.White);
             DisplayManager.SpriteBatch.End();

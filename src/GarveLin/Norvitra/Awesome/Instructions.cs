@@ -139,7 +139,7 @@ namespace GarveLin.Norvitra.Awesome
             Rectangle safePos = viewPort.TitleSafeArea;
 
             DisplayManager.GraphicsDevice.Clear(ClearOptions.Target, Color.Black, 0, 0);
-            DisplayManager.SpriteBatch.Begin();
+            DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
 			
 			//Draw Background Image

@@ -157,7 +157,7 @@ namespace GarveLin.Norvitra.Awesome
 
         public void UpdateDisplay()
         {
-            DisplayManager.SpriteBatch.Begin();
+            DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             DisplayManager.SpriteBatch.Draw(_loadingScreen, new Rectangle(0, 0, DrMazing.Game1.Graphics.GraphicsDevice.Viewport.Width, DrMazing.Game1.Graphics.GraphicsDevice.Viewport.Height), Color.White);
 
             DisplayManager.SpriteBatch.Draw(_loadIcon,

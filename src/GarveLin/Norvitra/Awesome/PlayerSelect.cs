@@ -215,7 +215,7 @@ namespace GarveLin.Norvitra.Awesome
         /// <param name="gameTime">The game time.</param>
         public override void Draw(GameTime gameTime)
         {
-            DrMazing.DisplayManager.SpriteBatch.Begin();
+            DrMazing.DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             if (_didUser2PressStart)
             {
                 // The drawn image is reversed: PlayerSelectScreen1 is shown when player 1 is not
