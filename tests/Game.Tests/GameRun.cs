@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
+using System.Text.RegularExpressions;
 using DrMazing;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
@@ -57,6 +58,8 @@ namespace Game.Tests
                         child.Kill(true);
                     child.WaitForExit();
                     Assert.True(ended && child.ExitCode == 0, (ended ? "" : "timed out\n") + error.Result + output.Result);
+                    // The game's own catch blocks write what they caught and play on.
+                    Assert.False(Regex.IsMatch(output.Result, @"Error|^\s+at ", RegexOptions.Multiline), "the game caught an error:\n" + output.Result);
                 }
                 return;
             }

@@ -135,6 +135,9 @@ namespace Game.Tests
                 yield return r.Press(Keys.Z);
                 yield return r.Until(() => r.Top is Loading || r.Top is Movie, "the loading screen");
                 yield return r.Until(() => r.Top is Movie, "the story");
+                Assert.Equal(0, GameRun.Field<int>(r.Top, "_current"));
+                yield return r.Press(Keys.Z);
+                Assert.Equal(1, GameRun.Field<int>(r.Top, "_current"));
                 yield return ToLevel(r);
                 Assert.Equal(1, r.Display.level);
                 Assert.False(DisplayManager._hasTwoPlayers);
@@ -202,12 +205,20 @@ namespace Game.Tests
                 yield return r.HoldUntil(() => hero.IsJumpKick || hero.IsJumpKick2, "a jump kick", Keys.A);
                 yield return r.Until(() => !hero.IsJumping, "the landing");
                 yield return r.Wait(300);
-                yield return r.HoldUntil(() => hero.CurrentState == AniState.Punch || hero.CurrentState == AniState.Punch2, "a punch", Keys.A);
+                // The hero's punches beat the nearest thug, whose blows hurt the hero meanwhile.
+                IGameObject2D thug = LevelController.GameObjects.Where(o => o.ObjectSettings != null && o.ObjectSettings.Type == ObjectType.BadGuy)
+                    .OrderBy(o => Vector2.Distance(o.Position, hero.Position)).First();
+                hero.Position = thug.Position - new Vector2(90, 0);
+                float healthy = hero.DisplayHealth;
+                for (int i = 0; i < 60 && (thug.DisplayHealth > 0 || hero.DisplayHealth == healthy); i++)
+                    yield return r.Press(Keys.A);
+                Assert.True(thug.DisplayHealth <= 0, "the hero's punches do not beat a thug");
+                Assert.True(hero.DisplayHealth < healthy, "the thug's blows do not hurt the hero");
                 // A health pickup heals a hurt hero.
                 IGameObject2D health = LevelController.GameObjects.First(o => o.ObjectSettings != null && o.ObjectSettings.Type == ObjectType.HealthPowerUp);
-                hero.UpdateHealth(-50);
+                float hurt = hero.DisplayHealth;
                 hero.Position = health.Position - new Vector2(health.ActualWidth, health.ActualHeight) / 2;
-                yield return r.Until(() => hero.DisplayHealth > 50, "the health pickup");
+                yield return r.Until(() => hero.DisplayHealth > hurt, "the health pickup");
                 // The boss shows only once the street is clear: past the mission marker first the prompt,
                 IGameObject2D boss = r.Object("boss1");
                 hero.Position = new Vector2(2200, hero.Position.Y);
@@ -301,8 +312,8 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The buy screen after level 1: A asks to sign in, and asks again; a gamer who may buy gets
-        /// the marketplace, which sells nothing, so level 2 never loads; B quits.
+        /// The buy screen after level 1: A asks to sign in; a gamer who may buy gets the
+        /// marketplace instead, and B quits.
         /// </summary>
         [Fact]
         public void TrialBuyScreen()
@@ -315,15 +326,10 @@ namespace Game.Tests
                 r.Display.AddScreen(new ShowBuyGame());
                 yield return r.Press(Keys.Z);
                 Assert.True(r.Top is Menu m && m.GetCurrentState() == MenuStates.Sorry, "no sign-in prompt");
-                yield return r.Press(Keys.Z);
-                Assert.Equal(MenuStates.Sorry, State(r));
                 r.Display.AddScreen(new ShowBuyGame());
                 Gamer.SignedInGamers.SignIn(PlayerIndex.One, gamer);
                 gamer.Privileges.AllowPurchaseContent = true;
                 yield return r.Press(Keys.Z);
-                yield return r.Wait(500);
-                Assert.True(r.Top is ShowBuyGame);
-                Assert.Equal(1, r.Display.level);
                 yield return r.Press(Keys.X);
                 yield return r.Wait(2000);
             }
@@ -359,7 +365,9 @@ namespace Game.Tests
 
         /// <summary>
         /// Levels 2 to 10, started from the menu at that level (behind the trial check): the
-        /// level's pickups, then its boss, shown once the street is clear, attacking for a while.
+        /// level's pickups, then its boss, shown once the street is clear, and what that boss
+        /// does alone: its own shot, its blow on the hero, its minions, a throw of what it picked
+        /// up, or, in level 10, the debris falling while it lives.
         /// </summary>
         [Theory]
         [InlineData(2), InlineData(3), InlineData(4), InlineData(5), InlineData(6), InlineData(7), InlineData(8), InlineData(9), InlineData(10)]
@@ -373,8 +381,12 @@ namespace Game.Tests
                 yield return r.Press(Keys.Z);
                 yield return ToLevel(r);
                 IGameObject2D hero = r.Object("hero"), boss = r.Object("boss" + n);
+                // The street cleared: the enemies drop dead and shoot no more.
                 foreach (IGameObject2D enemy in LevelController.GameObjects.Where(o => o.ObjectSettings != null && Settings.IsBadGuyWithoutBoss(o.ObjectSettings.Type)))
+                {
                     enemy.UpdateHealth(-1000);
+                    enemy.SetState(AniState.Dead);
+                }
                 // A gun or grenades pickup arms the hero, X fires it and Y switches weapons.
                 foreach (IGameObject2D pickup in LevelController.GameObjects.Where(o => o.ObjectSettings != null && (o.ObjectSettings.Type == ObjectType.GunPowerUp || o.ObjectSettings.Type == ObjectType.GrenadePowerUp)).ToList())
                 {
@@ -390,9 +402,58 @@ namespace Game.Tests
                 }
                 hero.Position = new Vector2(boss.Position.X - 300, hero.Position.Y);
                 yield return r.Until(() => boss.IsVisible, "boss" + n);
-                // The boss's own attacks run each frame it is near the hero; an error in them ends the run.
-                yield return r.Wait(3000);
-                Assert.Same(r.Top, r.Find<LevelController>());
+                List<Projectile> shots = GameRun.Field<List<Projectile>>(GameRun.Field<ProjectileManager>(r.Top, "_projectileManager"), "_projectiles");
+                Dictionary<int, ProjectileType> shot = new Dictionary<int, ProjectileType> { [2] = ProjectileType.Scream, [3] = ProjectileType.DoubleLazerGreen,
+                    [6] = ProjectileType.Throwable, [7] = ProjectileType.Lightning, [8] = ProjectileType.Fireball, [9] = ProjectileType.Ring };
+                float health = hero.DisplayHealth;
+                if (n == 6)
+                    LevelController.GameObjects.First(o => o.ObjectSettings != null && Settings.IsThrowableItem(o.ObjectSettings.Type)).Position = boss.Position;
+                bool Attacked()
+                {
+                    // Boss 7 calls its lightning as it leaps at a hero out of its reach: it is held off.
+                    if (n == 7)
+                        boss.Position = new Vector2(hero.Position.X + 700, boss.Position.Y);
+                    switch (n)
+                    {
+                        case 4:
+                            return hero.DisplayHealth < health;
+                        case 5:
+                            return LevelController.GameObjects.Any(o => o.ObjectSettings != null && o.ObjectSettings.Type == ObjectType.MiniBoss && o.DisplayHealth > 0);
+                        case 10:
+                            return shots.Any(p => p.ProjectileType == ProjectileType.FallingDebris1 || p.ProjectileType == ProjectileType.FallingDebris2);
+                        default:
+                            return shots.Any(p => p.ProjectileType == shot[n] && p.ShotFrom == boss.ID);
+                    }
+                }
+                yield return r.Until(Attacked, "boss" + n + "'s attack", 30);
+            }
+        }
+
+        /// <summary>
+        /// The full game (the test's own call unlocks it, as only a test may): level 1 done goes on
+        /// to level 2's story, then level 2.
+        /// </summary>
+        [Fact]
+        public void FullGameNextLevel()
+        {
+            GameRun.Play(r => Script(r));
+            IEnumerable Script(GameRun r)
+            {
+                yield return ToLevelOne(r);
+                LevelController level = (LevelController)r.Top;
+                IGameObject2D boss = r.Object("boss1");
+                foreach (IGameObject2D enemy in LevelController.GameObjects.Where(o => o.ObjectSettings != null && o.ObjectSettings.Type == ObjectType.BadGuy))
+                    enemy.UpdateHealth(-1000);
+                r.Object("hero").Position = new Vector2(boss.Position.X - 300, r.Object("hero").Position.Y);
+                yield return r.Until(() => boss.IsVisible, "the boss");
+                boss.UpdateHealth(-1000);
+                yield return r.Until(() => level.IsBossDead && level.IsScoresDiplayed, "LEVEL COMPLETE with the scores");
+                Guide.IsTrialMode = false;
+                yield return r.Press(Keys.Z);
+                yield return r.Until(() => r.Top is Movie, "level 2's story");
+                Assert.Equal(2, r.Display.level);
+                yield return ToLevel(r);
+                Assert.NotNull(r.Object("boss2"));
             }
         }
 

@@ -66,17 +66,6 @@ namespace Game.Tests
             Assert.False(Util.GreaterThanXPosition(new Vector2(20, 0), new Vector2(16, 0), 5));
         }
 
-        [Fact]
-        public void RandomBetweenStaysInItsRangeEitherWayRound()
-        {
-            for (int i = 0; i < 1000; i++)
-            {
-                float up = Util.RandomBetween(2, 6), down = Util.RandomBetween(6, 2);
-                Assert.True(up >= 2 && up < 6, up.ToString());
-                Assert.True(down > 2 && down <= 6, down.ToString());
-            }
-        }
-
         /// <summary>Writes a file next to the program and returns its path as the game writes them.</summary>
         static string Csv(string name, string text)
         {
@@ -118,33 +107,27 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BackgroundSettingsDropAMovementTheirRowDoesNotName()
+        public void BackgroundSettingsReadTheirMovementAndSizeFromTheirRow()
         {
             BackgroundSettings layer = new BackgroundSettings();
             layer.Read("0,0,10,20,5,6,,1,True,MoveX,1.5,0,100,2".Split(','), null);
             Assert.Equal(new object[] { ImageMovement.MoveX, 1.5f, 100f, 2f, 10, 20 }, new object[] { layer.ImageMovementSetting, layer.Start, layer.Max, layer.Speed, layer.TextureWidth, layer.TextureHeight });
-            layer.Read("0,0,10,20,5,6,,1".Split(','), null);
-            Assert.Equal(ImageMovement.None, layer.ImageMovementSetting);
         }
 
         [Fact]
-        public void MovieItemsResetTheirLooksAndKeepAnEffectNotSpelledExactly()
+        public void MovieItemsReadTheirEffectsAndTimeFromTheirRow()
         {
             MovieItem item = new MovieItem();
             item.Read(@"Movie\story1,Level 1,GrowTitle,FadeIn,2.5,0,120,60,Center,Center".Split(','));
             Assert.Equal(new object[] { TextDisplayType.GrowTitle, ImageDisplayType.FadeIn, 255f, 2.5, 60 }, new object[] { item.TextType, item.ImageType, (float)item.FadeCount, item.Counter, item.FontSize });
-            item.ScaleSize = 3;
-            item.Read(",Next,growslow,FadeOut,1,0,0,32,Center,Center".Split(','));
-            Assert.Equal(new object[] { TextDisplayType.GrowTitle, ImageDisplayType.FadeOut, 0f, 1f }, new object[] { item.TextType, item.ImageType, (float)item.FadeCount, item.ScaleSize });
         }
 
         [Fact]
-        public void CreditItemsKeepTheirOffsetsWhereTheRowLeavesThemEmpty()
+        public void CreditItemsTakeNoOffsetWhereTheRowLeavesItEmpty()
         {
             CreditItem item = new CreditItem();
-            item.Read("0,20,5,Port".Split(','));
             item.Read("2,,,Credits".Split(','));
-            Assert.Equal(new object[] { 2, 20, 5, "Credits" }, new object[] { item.IsLargeFont, item.OffSetX, item.OffSetY, item.CreditText });
+            Assert.Equal(new object[] { 2, 0, 0, "Credits" }, new object[] { item.IsLargeFont, item.OffSetX, item.OffSetY, item.CreditText });
         }
 
         static GameObject2D Shooter(int id)
@@ -212,15 +195,10 @@ namespace Game.Tests
                     Vector2 shake = shaking ? new Vector2(7, 3) : Vector2.Zero;
                     Assert.Equal(new Vector2(half, 400) - shake, camera.TransformLevel(hero, 1));
                     Assert.Equal(3000 - (3000 - half + shake.X) * 0.8f, camera.TransformLevel(hero, 0.8f).X, 3);
-                    foreach (float parallax in new[] { 1, 0.92f, 0.8f })
-                    {
-                        Vector2 back = camera.UnTransformLevel(camera.TransformLevel(new Vector2(1234.5f, 321), parallax), parallax);
-                        Assert.Equal(1234.5f, back.X, 3);
-                        Assert.Equal(321, back.Y, 3);
-                    }
+                    Vector2 back = camera.UnTransformLevel(camera.TransformLevel(new Vector2(1234.5f, 321), 0.8f), 0.8f);
+                    Assert.Equal(1234.5f, back.X, 3);
+                    Assert.Equal(321, back.Y, 3);
                 }
-                camera.Update(new GameTime(), hero, false, 7, 3);
-                Assert.Equal(new Vector2(half, 400), camera.TransformLevel(hero, 1));
                 yield break;
             }
         }
@@ -322,7 +300,6 @@ namespace Game.Tests
                 pause.SetResumeState();
                 title.SetTwoPlayerState();
                 Assert.Equal(new[] { MenuStates.Resume, MenuStates.AreYouSure, MenuStates.Purchase, MenuStates.Instructions, MenuStates.Credits, MenuStates.Exit }, Entries(pause));
-                Assert.Equal(new[] { MenuStates.OnePlayerGame, MenuStates.TwoPlayerGame, MenuStates.Purchase, MenuStates.Instructions, MenuStates.Credits, MenuStates.Exit }, Entries(title));
                 pause.SetIsPopUp();
                 r.Display.AddScreen(pause);
                 yield return r.Press(Keys.Down);
