@@ -40,6 +40,16 @@ namespace Game.Tests
             yield return ToLevel(r);
         }
 
+        /// <summary>Beats every enemy but the boss as the game's own kills do: they drop dead and shoot no more.</summary>
+        static void ClearStreet()
+        {
+            foreach (IGameObject2D enemy in LevelController.GameObjects.Where(o => o.ObjectSettings != null && Settings.IsBadGuyWithoutBoss(o.ObjectSettings.Type)))
+            {
+                enemy.UpdateHealth(-1000);
+                enemy.SetState(AniState.Dead);
+            }
+        }
+
         static MenuStates State(GameRun r)
         {
             return ((Menu)r.Top).GetCurrentState();
@@ -225,8 +235,7 @@ namespace Game.Tests
                 yield return r.Until(() => GameRun.Field<bool>(level, "_isHeroNotReadyForBoss"), "the clear the level prompt");
                 Assert.False(boss.IsVisible);
                 // then, with the enemies beaten, the boss.
-                foreach (IGameObject2D enemy in LevelController.GameObjects.Where(o => o.ObjectSettings != null && o.ObjectSettings.Type == ObjectType.BadGuy))
-                    enemy.UpdateHealth(-1000);
+                ClearStreet();
                 yield return r.Until(() => boss.IsVisible, "the boss");
                 boss.UpdateHealth(-1000);
                 yield return r.Until(() => level.IsBossDead && level.IsScoresDiplayed, "LEVEL COMPLETE with the scores");
@@ -381,12 +390,7 @@ namespace Game.Tests
                 yield return r.Press(Keys.Z);
                 yield return ToLevel(r);
                 IGameObject2D hero = r.Object("hero"), boss = r.Object("boss" + n);
-                // The street cleared: the enemies drop dead and shoot no more.
-                foreach (IGameObject2D enemy in LevelController.GameObjects.Where(o => o.ObjectSettings != null && Settings.IsBadGuyWithoutBoss(o.ObjectSettings.Type)))
-                {
-                    enemy.UpdateHealth(-1000);
-                    enemy.SetState(AniState.Dead);
-                }
+                ClearStreet();
                 // A gun or grenades pickup arms the hero, X fires it and Y switches weapons.
                 foreach (IGameObject2D pickup in LevelController.GameObjects.Where(o => o.ObjectSettings != null && (o.ObjectSettings.Type == ObjectType.GunPowerUp || o.ObjectSettings.Type == ObjectType.GrenadePowerUp)).ToList())
                 {
@@ -442,8 +446,7 @@ namespace Game.Tests
                 yield return ToLevelOne(r);
                 LevelController level = (LevelController)r.Top;
                 IGameObject2D boss = r.Object("boss1");
-                foreach (IGameObject2D enemy in LevelController.GameObjects.Where(o => o.ObjectSettings != null && o.ObjectSettings.Type == ObjectType.BadGuy))
-                    enemy.UpdateHealth(-1000);
+                ClearStreet();
                 r.Object("hero").Position = new Vector2(boss.Position.X - 300, r.Object("hero").Position.Y);
                 yield return r.Until(() => boss.IsVisible, "the boss");
                 boss.UpdateHealth(-1000);
