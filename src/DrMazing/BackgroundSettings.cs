@@ -64,8 +64,8 @@ namespace DrMazing
         }
         public Vector2 StartPosition
         {
-            get { return _position; }
-            set { _position = value; }
+            get { return _startPosition; }
+            set { _startPosition = value; }
         }
         public string Name
         {

@@ -11,6 +11,7 @@ namespace DrMazing
         private float jumpOffSet;
         private int toggleShoot;
         private int miniBossCount;
+        private bool isMiniBossQueued;
 
         int rand = 0;
         #endregion
@@ -212,7 +213,7 @@ namespace DrMazing
                                 
                                 boss.WalkState = WalkState.Normal;
                             }
-                            if(boss.CurrentState != AniState.Jump)
+                            else if(boss.CurrentState != AniState.Jump)
                                 boss.SetState(AniState.Jump);
                         }
 
@@ -342,10 +343,16 @@ namespace DrMazing
                                 }
                             if (boss.ObjectSettings.ModelName == "boss5" &&
                                 boss.CurrentState == AniState.Punch2
-                                && boss.FrameCount >= 4 && this.miniBossCount < 4)
+                                && boss.FrameCount >= 4 && this.miniBossCount < 4 && !this.isMiniBossQueued)
                             {
+                                // One minion for each round of the attack.
                                 isQueueMiniBoss = true;
                                 this.miniBossCount = miniBossCount + 1;
+                                this.isMiniBossQueued = true;
+                            }
+                            else if (boss.CurrentState != AniState.Punch2 || boss.FrameCount < 4)
+                            {
+                                this.isMiniBossQueued = false;
                             }
                         }
                         }

@@ -678,7 +678,7 @@ namespace DrMazing
                }
                _frameElapsed = 0;
             }
-            if (_frameNumber > _maxFrameCount)
+            if (_frameNumber >= _maxFrameCount)
             {
                _frameNumber = 0;
             }
@@ -785,7 +785,7 @@ namespace DrMazing
 
                if (jumpTime == 30)
                {
-                  _currentState = AniState.Idle;
+                  SetState(AniState.Idle);
                }
             }
             origin = new Vector2(LevelController.TextureData[ObjectSettings.ModelName].Dimensions.X / 2, LevelController.TextureData[ObjectSettings.ModelName].Dimensions.Y / 2);

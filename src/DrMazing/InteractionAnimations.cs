@@ -76,7 +76,7 @@ namespace DrMazing
 
         public string ClassID { get { return "InteractionAnimations"; } set { } }
         public Vector2 CheckPosition { get { return _position; } }
-        public Vector2 CheckCameraPosition { get { return _position; } }
+        public Vector2 CheckCameraPosition { get { return _cameraPosition; } }
         public void SetThrowType(ThrowableType throwType) { _throwType = throwType; }
         public ThrowableType GetThrowType() { return _throwType; }
 
@@ -178,10 +178,8 @@ namespace DrMazing
         
         public float DisplayHealth
         {
-            // Health is divided as a double and rounded before the multiply, so this yields only
-            // whole multiples of 100: 0 for under half health, 100 for half or more (50 of 100
-            // rounds to 0 with banker's rounding, 60 of 100 gives 100).
-            get { return (float)Math.Round(((double)_modelSettings.Health / _modelSettings.MaxHealth)) * 100; }
+            // Percentage of max health, rounded: 45 of 120 gives 37.5, shown as 38.
+            get { return (float)Math.Round(((double)_modelSettings.Health / _modelSettings.MaxHealth) * 100); }
             set { }
         }
         
@@ -429,10 +427,9 @@ namespace DrMazing
                                                 1.2F,
                                                 SpriteEffects.None,
                                                 0);
-
-                DisplayManager.SpriteBatch.End();
                     
             }
+            DisplayManager.SpriteBatch.End();
             
             // The count drops by 8 while it is at least 0, so a start of 90 stops at -6 and the
             // head then stays put at its last position. IsComplete is never set here, so the owner
@@ -458,23 +455,9 @@ namespace DrMazing
 
             for(int i = 0; i < _states.Count(); i++)
             {
-                
-                // Models without a sprite for this part are skipped, so a model missing arm art
-                // still bursts its other parts.
-                if(!LevelController.TextureData["bodyParts"].TextureInfo.ContainsKey(_modelName + _states[i]))
-                    continue;
-
-                if (_frameElapsed > animationSpeed)
-                {
-                    _frameElapsed = 0;
-                }
-
-                Vector2 position = new Vector2(_x, _y);
-                position = camera.TransformLevel(position, 1);
-                _position = new Vector2((int)(position.X + _offSetCollection[i] - (Math.Abs((Math.Cos(MathHelper.ToRadians(_frameCountLimit)))))), (int)(position.Y -(Math.Abs(Math.Sin(MathHelper.ToRadians(_frameCountLimit))) * _frameCountLimit)));
                 string modelName = _modelName;
                 // Hero models are drawn from the art named in PlayerMapping (hero or hero2), not
-                // from the model name. The lookup above still checks the unmapped name.
+                // from the model name.
                 if (_modelName.Contains("hero"))
                 {
                     if (DisplayManager.PlayerMapping[_modelName].Contains("hero2"))
@@ -486,6 +469,19 @@ namespace DrMazing
                         modelName = "hero";
                     }
                 }
+                // Models without a sprite for this part are skipped, so a model missing arm art
+                // still bursts its other parts.
+                if(!LevelController.TextureData["bodyParts"].TextureInfo.ContainsKey(modelName + _states[i]))
+                    continue;
+
+                if (_frameElapsed > animationSpeed)
+                {
+                    _frameElapsed = 0;
+                }
+
+                Vector2 position = new Vector2(_x, _y);
+                position = camera.TransformLevel(position, 1);
+                _position = new Vector2((int)(position.X + _offSetCollection[i] - (Math.Abs((Math.Cos(MathHelper.ToRadians(_frameCountLimit)))))), (int)(position.Y -(Math.Abs(Math.Sin(MathHelper.ToRadians(_frameCountLimit))) * _frameCountLimit)));
 
                 Vector2 middle = new Vector2(LevelController.TextureData["bodyParts"].Dimensions.X / 2,
                                              LevelController.TextureData["bodyParts"].Dimensions.Y);
@@ -499,7 +495,7 @@ namespace DrMazing
                                                 new Vector2(_position.X, position.Y + 15),
                                                 _sourceRectangle,
                                                 new Microsoft.Xna.Framework.Color(0, 0, 0, 85),
-                                                (_rotationStartCollection[i] / 25),
+                                                (_rotationStartCollection[i] / 25F),
                                                 new Vector2(((int)LevelController.TextureData["bodyParts"].Dimensions.X / 2), (int)LevelController.TextureData["bodyParts"].Dimensions.Y),
                                                 1.2F,
                                                 _setFacingLocation,
@@ -509,7 +505,7 @@ namespace DrMazing
                                                 _position,
                                                 _sourceRectangle,
                                                 Microsoft.Xna.Framework.Color.White, 
-                                                (_rotationStartCollection[i] / 25),
+                                                (_rotationStartCollection[i] / 25F),
                                                 middle,
                                                 1.2F,
                                                 _setFacingLocation,

@@ -1274,7 +1274,7 @@ namespace DrMazing
                                         int heroIndex = -1;
                                         try
                                         {
-                                            heroIndex = Enumerable.Range(0, GameObjects.Count() - 1).FirstOrDefault(i => GameObjects[i].ID == user.ID);
+                                            heroIndex = Enumerable.Range(0, GameObjects.Count()).FirstOrDefault(i => GameObjects[i].ID == user.ID);
                                         }
                                         catch (Exception e)
                                         {
@@ -1532,7 +1532,7 @@ namespace DrMazing
                                         int index = -1;
                                         try
                                         {
-                                            index = Enumerable.Range(0, GameObjects.Count() - 1).FirstOrDefault(i => GameObjects[i].ID == foundItem.ID);
+                                            index = Enumerable.Range(0, GameObjects.Count()).FirstOrDefault(i => GameObjects[i].ID == foundItem.ID);
                                         }
                                         catch (Exception e)
                                         {
@@ -1707,10 +1707,10 @@ namespace DrMazing
                         this._backgrounds.Insert(11, smoke);
                     }
                 }
-                else if (projectile.TempY >= 120 && projectile.TempY <= 160)
+                else if (projectile.Start >= 120 && projectile.Start <= 160)
                 {
                     DrMazing.DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
-                    DrMazing.DisplayManager.SpriteBatch.Draw(InteractionTextureData[@"BackgroundObjects\backgroundItems"],
+                    DrMazing.DisplayManager.SpriteBatch.Draw(BackgroundTextureData[@"BackgroundObjects\backgroundItems"],
                         new Rectangle((int)(position.X * 0.88), (int)(position.Y + 10), 186, 183),
                         new Rectangle(732, 1168, 86, 83), new Color(255, 255, 255, 255));
                     DrMazing.DisplayManager.SpriteBatch.End();
@@ -2305,7 +2305,7 @@ namespace DrMazing
                                             // An explodable is set off by a nearby hero attack
                                             // within 100 px or by any projectile. It explodes on
                                             // frame 9 of its hit animation.
-                                            if (Settings.IsFight(hero.CurrentState) && Util.WithinPosition(gameItem.Position, test.Position, 100) ||
+                                            if (Settings.IsFight(test.CurrentState) && Util.WithinPosition(gameItem.Position, test.Position, 100) ||
                                                                                     _projectileManager.HasHit(gameItem.CheckCameraPosition,
                                                                                     gameItem.Position, gameItem.ID, ref shotById, ref hitType))
                                             {
@@ -2396,9 +2396,9 @@ namespace DrMazing
                                                     gameItem.SetState(AniState.Hit);
                                                 }
 
-                                                // Because of the first test, every non-throwable
-                                                // projectile deals 2 and a throwable deals 1.
-                                                if (hitType != ProjectileType.Throwable)
+                                                // A grenade deals 5, a bullet 1, any other
+                                                // non-throwable projectile 2 and a throwable 1.
+                                                if (hitType != ProjectileType.Throwable && hitType != ProjectileType.Grenade && hitType != ProjectileType.Bullet)
                                                 {
                                                     gameItem.UpdateHealth(-2);
                                                 }
@@ -2896,7 +2896,7 @@ namespace DrMazing
                                     {
                                         if (GameObjects.Count(x => x.ID == gameItem.ID) > 0)
                                         {
-                                            index = Enumerable.Range(0, GameObjects.Count() - 1).FirstOrDefault(n => GameObjects[n].ID == gameItemIDs[i]);
+                                            index = Enumerable.Range(0, GameObjects.Count()).FirstOrDefault(n => GameObjects[n].ID == gameItemIDs[i]);
                                         }
                                     }
                                     catch (Exception e)

@@ -55,6 +55,8 @@ namespace DrMazing
         {
             rotation += 0.005F;
 
+            if (previous != screenshot)
+                previous.Dispose();
             previous = screenshot;
             heightCounter++;
         }

@@ -167,25 +167,23 @@ namespace DrMazing
             TextScaleSize = 1.0f;
             Rotation = 0.0f;
 
-            // Only the array length is checked, not each index. A line with fewer than ten fields
-            // throws IndexOutOfRangeException at the first missing index.
+            // A line with fewer than ten fields leaves the missing ones as they were.
             if (data.Count() > 0 && data[0] != null)
             {
                 TextureName = data[0];
             }
-            if (data.Count() > 0 && data[1] != null)
+            if (data.Count() > 1 && data[1] != null)
             {
                 Text = data[1];
             }
 
-            // IsDefined is case sensitive and Parse here is not. So "fadein" is skipped and the
-            // previous TextType stays, even though Parse would have accepted it.
-            if (data.Count() > 0 && data[2] != null && Enum.IsDefined(typeof(TextDisplayType), data[2]))
+            // The names are matched in any case, as Parse reads them: "fadein" is FadeIn.
+            if (data.Count() > 2 && data[2] != null && Enum.GetNames(typeof(TextDisplayType)).Contains(data[2], StringComparer.OrdinalIgnoreCase))
             {
                 TextType = (TextDisplayType)Enum.Parse(typeof(TextDisplayType), data[2], true);
             }
 
-            if (data.Count() > 0 && data[3] != null && Enum.IsDefined(typeof(ImageDisplayType), data[3]))
+            if (data.Count() > 3 && data[3] != null && Enum.GetNames(typeof(ImageDisplayType)).Contains(data[3], StringComparer.OrdinalIgnoreCase))
             {
                 ImageType = (ImageDisplayType)Enum.Parse(typeof(ImageDisplayType), data[3], true);
                 // FadeCount starts at 255 only for FadeIn and at 0 for every other image type. It
@@ -197,7 +195,7 @@ namespace DrMazing
                 }
             }
 
-            if (data.Count() > 0 && data[4] != null)
+            if (data.Count() > 4 && data[4] != null)
             {
                 // The numbers are parsed with the game's own culture, not the machine's, so a
                 // value such as "1.5" reads the same on every system. Malformed text throws
@@ -205,27 +203,27 @@ namespace DrMazing
                 Counter = double.Parse(data[4], Settings.Culture.NumberFormat);
             }
 
-            if (data.Count() > 0 && data[5] != null)
+            if (data.Count() > 5 && data[5] != null)
             {
                 X = float.Parse(data[5], Settings.Culture.NumberFormat);
             }
 
-            if (data.Count() > 0 && data[6] != null)
+            if (data.Count() > 6 && data[6] != null)
             {
                 Y = float.Parse(data[6], Settings.Culture.NumberFormat);
             }
 
-            if (data.Count() > 0 && data[7] != null)
+            if (data.Count() > 7 && data[7] != null)
             {
                 // FontSize must be a whole number. A value such as "12.0" throws instead of being
                 // rounded.
                 FontSize = int.Parse(data[7], Settings.Culture.NumberFormat);
             }
-            if (data.Count() > 0 && data[8] != null && Enum.IsDefined(typeof(TextAlignment), data[8]))
+            if (data.Count() > 8 && data[8] != null && Enum.GetNames(typeof(TextAlignment)).Contains(data[8], StringComparer.OrdinalIgnoreCase))
             {
                 TextAlign = (TextAlignment)Enum.Parse(typeof(TextAlignment), data[8], true);
             }
-            if (data.Count() > 0 && data[9] != null && Enum.IsDefined(typeof(ImageAlignment), data[9]))
+            if (data.Count() > 9 && data[9] != null && Enum.GetNames(typeof(ImageAlignment)).Contains(data[9], StringComparer.OrdinalIgnoreCase))
             {
                 ImageAlign = (ImageAlignment)Enum.Parse(typeof(ImageAlignment), data[9], true);
             }

@@ -293,12 +293,11 @@ namespace DrMazing
                                     return true; //hit
                                 }
                                 break;
-                            // Any type not listed, such as Smoke, ends the whole scan here and
-                            // returns false, so projectiles later in the list are not checked on
-                            // this call.
+                            // Any type not listed, such as Smoke, hits nothing; the scan goes
+                            // on to the projectiles after it.
                             default:
                                 projectileType = ProjectileType.None;
-                                return false;
+                                break;
                         }
                     }
                 }

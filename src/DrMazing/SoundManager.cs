@@ -80,16 +80,14 @@ namespace DrMazing
         public void PlayBackgroundSound(string soundName)
         {
             //if there's already a song playing and it hasn't changed, leave it going
-            if (song == null || (song != null && song.Name != soundName))
+            if (song == null || (song != null && song != content.Load<Song>(soundName)))
             {
                 MediaPlayer.Stop();
                 song = content.Load<Song>(soundName);
             }
             
-            if (song != null)
+            if (song != null && MediaPlayer.State != MediaState.Playing)
             {
-                // Play runs every time, even for the same song, so calling this again restarts the
-                // track from the beginning.
                 MediaPlayer.IsRepeating = true;
                 MediaPlayer.Volume = .4f;
                 MediaPlayer.Play(song);

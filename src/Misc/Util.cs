@@ -83,12 +83,12 @@ namespace Misc
             if (source.Position.X <= checkObject.Position.X)
             {
                 x1 = source.Position.X - source.SourceRectangle.Left;
-                x2 = source.Position.X + checkObject.SourceRectangle.Right;
+                x2 = checkObject.Position.X + checkObject.SourceRectangle.Right;
             }
             else
             {
                 x1 = source.Position.X + source.SourceRectangle.Right;
-                x2 = source.Position.X - checkObject.SourceRectangle.Left;
+                x2 = checkObject.Position.X - checkObject.SourceRectangle.Left;
             }
 
             float y1;
@@ -96,12 +96,12 @@ namespace Misc
             if (source.Position.Y >= checkObject.Position.Y)
             {
                 y1 = source.Position.Y - source.SourceRectangle.Bottom;
-                y2 = source.Position.Y + checkObject.SourceRectangle.Top;
+                y2 = checkObject.Position.Y + checkObject.SourceRectangle.Top;
             }
             else
             {
                 y1 = source.Position.Y + source.SourceRectangle.Top;
-                y2 = source.Position.Y - checkObject.SourceRectangle.Bottom;
+                y2 = checkObject.Position.Y - checkObject.SourceRectangle.Bottom;
             }
 
             // Both derived edges must be within distance of each other on both axes, with

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using DrMazing;
 using GarveLin.Norvitra.Awesome;
 using Microsoft.Xna.Framework;
@@ -69,6 +70,8 @@ namespace Game.Tests
                     yield return r.Press(Keys.Down);
                     seen.Add(State(r));
                 }
+                // A press a little over a second after the last one counts as well.
+                yield return r.Wait(750);
                 yield return r.Press(Keys.Up);
                 seen.Add(State(r));
                 yield return r.Press(Keys.X);
@@ -116,6 +119,19 @@ namespace Game.Tests
                 float start = GameRun.Field<float>(r.Top, "yPosition");
                 yield return r.Wait(500);
                 Assert.True(GameRun.Field<float>(r.Top, "yPosition") < start, "the credits do not scroll");
+                // They start again only once their last line, 40 px below the one before, is off the top.
+                int rows = GameRun.Field<List<CreditItem>>(r.Top, "_creditItems").Count;
+                float last = -rows * 30 + 0.5f;
+                r.Top.GetType().GetField("yPosition", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(r.Top, last);
+                yield return r.Until(() =>
+                {
+                    float y = GameRun.Field<float>(r.Top, "yPosition");
+                    if (y > last)
+                        return true;
+                    last = y;
+                    return false;
+                }, "the credits starting again", 30);
+                Assert.True(last + 40 * (rows - 1) - 15 < 0, "the credits start again with their last line on screen");
                 yield return r.Press(Keys.Enter);
                 yield return r.Until(() => r.Top is Menu, "the menu again");
             }
@@ -172,6 +188,8 @@ namespace Game.Tests
                 yield return r.Press(Keys.Right);
                 Assert.False(((PlayerSelect)r.Top).Get2PlayerSettings());
                 yield return r.Press(Keys.Z);
+                // The story of level 1 runs, then level 4, for its barrel.
+                r.Display.level = 4;
                 yield return ToLevel(r);
                 Assert.True(DisplayManager._hasTwoPlayers);
                 Assert.Equal(@"CharacterAnimations\hero2Animations", DisplayManager.PlayerMapping["hero"]);
@@ -179,6 +197,30 @@ namespace Game.Tests
                 yield return r.Hold(500, Keys.Right, Keys.J);
                 Assert.True(r.Object("hero").Position.X > one.X, "pad one does not move the hero");
                 Assert.True(r.Object("hero2").Position.X < two.X, "pad two does not move hero2");
+                // hero2's own blows set off a barrel beside it while the other hero stands idle.
+                ClearStreet();
+                IGameObject2D barrel = LevelController.GameObjects.First(o => o.ObjectSettings != null && o.ObjectSettings.Type == ObjectType.Explodable);
+                r.Object("hero").Position = barrel.Position - new Vector2(600, 0);
+                r.Object("hero2").Position = barrel.Position - new Vector2(60, 0);
+                for (int i = 0; i < 10 && barrel.CurrentState != AniState.Hit && barrel.CurrentState != AniState.Dead; i++)
+                    yield return r.Press(Keys.G);
+                Assert.True(barrel.CurrentState == AniState.Hit || barrel.CurrentState == AniState.Dead, "hero2's blows do not set off the barrel");
+                // The game lost, the next two-player game with the characters as they stand is
+                // not swapped.
+                r.Display._continues = 0;
+                DisplayManager.LivesMapping["hero"] = DisplayManager.LivesMapping["hero2"] = 1;
+                r.Object("hero").UpdateHealth(-r.Object("hero").ObjectSettings.MaxHealth);
+                r.Object("hero2").UpdateHealth(-r.Object("hero2").ObjectSettings.MaxHealth);
+                yield return r.Until(() => GameRun.Field<bool>(r.Top, "_isOutOfContinues"), "the game-over screen");
+                yield return r.Hold(300, Keys.Z);
+                yield return ToMainMenu(r);
+                yield return r.Press(Keys.Down);
+                yield return r.Press(Keys.Z);
+                yield return r.Until(() => r.Top is PlayerSelect, "player select again");
+                yield return r.Press(Keys.P);
+                yield return r.Press(Keys.Z);
+                yield return ToLevel(r);
+                Assert.Equal(@"CharacterAnimations\heroAnimations", DisplayManager.PlayerMapping["hero"]);
             }
         }
 
@@ -215,6 +257,11 @@ namespace Game.Tests
                 yield return r.HoldUntil(() => hero.IsJumpKick || hero.IsJumpKick2, "a jump kick", Keys.A);
                 yield return r.Until(() => !hero.IsJumping, "the landing");
                 yield return r.Wait(300);
+                // An object added last leaves the first one, of the same model, in its slot.
+                IGameObject2D first = LevelController.GameObjects[0];
+                level.Insert(new GameObject2D(hero.Position, level.GetMaxID(), first.ObjectSettings));
+                yield return r.Wait(100);
+                Assert.Same(first, LevelController.GameObjects[0]);
                 // The hero's punches beat the nearest thug, whose blows hurt the hero meanwhile.
                 IGameObject2D thug = LevelController.GameObjects.Where(o => o.ObjectSettings != null && o.ObjectSettings.Type == ObjectType.BadGuy)
                     .OrderBy(o => Vector2.Distance(o.Position, hero.Position)).First();
@@ -332,7 +379,10 @@ namespace Game.Tests
             IEnumerable Script(GameRun r)
             {
                 yield return ToMainMenu(r);
+                yield return r.Press(Keys.Down);
                 r.Display.AddScreen(new ShowBuyGame());
+                // A press a little over a second after the last one counts as well.
+                yield return r.Wait(750);
                 yield return r.Press(Keys.Z);
                 Assert.True(r.Top is Menu m && m.GetCurrentState() == MenuStates.Sorry, "no sign-in prompt");
                 r.Display.AddScreen(new ShowBuyGame());
@@ -410,13 +460,18 @@ namespace Game.Tests
                 Dictionary<int, ProjectileType> shot = new Dictionary<int, ProjectileType> { [2] = ProjectileType.Scream, [3] = ProjectileType.DoubleLazerGreen,
                     [6] = ProjectileType.Throwable, [7] = ProjectileType.Lightning, [8] = ProjectileType.Fireball, [9] = ProjectileType.Ring };
                 float health = hero.DisplayHealth;
+                bool idled = false;
                 if (n == 6)
                     LevelController.GameObjects.First(o => o.ObjectSettings != null && Settings.IsThrowableItem(o.ObjectSettings.Type)).Position = boss.Position;
                 bool Attacked()
                 {
-                    // Boss 7 calls its lightning as it leaps at a hero out of its reach: it is held off.
+                    // Boss 7 calls its lightning at a hero out of its reach, where it also stays to
+                    // idle or shoot, not only leaps: it is held off.
                     if (n == 7)
+                    {
+                        idled |= (boss.CurrentState == AniState.Idle || boss.CurrentState == AniState.Punch2) && boss.Position.X - hero.Position.X > boss.ObjectSettings.IdleRange;
                         boss.Position = new Vector2(hero.Position.X + 700, boss.Position.Y);
+                    }
                     switch (n)
                     {
                         case 4:
@@ -426,7 +481,7 @@ namespace Game.Tests
                         case 10:
                             return shots.Any(p => p.ProjectileType == ProjectileType.FallingDebris1 || p.ProjectileType == ProjectileType.FallingDebris2);
                         default:
-                            return shots.Any(p => p.ProjectileType == shot[n] && p.ShotFrom == boss.ID);
+                            return shots.Any(p => p.ProjectileType == shot[n] && p.ShotFrom == boss.ID) && (n != 7 || idled);
                     }
                 }
                 yield return r.Until(Attacked, "boss" + n + "'s attack", 30);

@@ -50,11 +50,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FromInputKeepsOneOfOppositeDirectionsAndLetsAnActionReplaceTheDirection()
+        public void FromInputKeepsOneOfOppositeDirectionsAndLetsAnActionReplaceTheDirectionAndFromButtonsKeepsMovesAndHits()
         {
             Assert.Equal(InputSettings.Up | InputSettings.Left, From(Buttons.DPadUp, Buttons.DPadDown, Buttons.DPadLeft, Buttons.DPadRight));
             Assert.Equal(InputSettings.Jump, From(Buttons.DPadRight, Buttons.A));
             Assert.Equal(InputSettings.GoBack, From(Buttons.A, Buttons.B));
+            Assert.Equal(InputSettings.Jump | InputSettings.Left, InputSettings.FromButtons(Buttons.A | Buttons.B | Buttons.DPadLeft | Buttons.LeftThumbstickLeft));
         }
 
         [Fact]
@@ -64,6 +65,11 @@ namespace Game.Tests
             Assert.False(Util.WithinPosition(new Vector2(10, 10), new Vector2(16, 10), 5));
             Assert.True(Util.GreaterThanXPosition(new Vector2(20, 0), new Vector2(15, 0), 5));
             Assert.False(Util.GreaterThanXPosition(new Vector2(20, 0), new Vector2(16, 0), 5));
+            GameObject2D near = Shooter(1), far = Shooter(2);
+            far.Position = new Vector2(500, 0);
+            Assert.False(Util.WithinPositionRectangle(near, far, 5));
+            far.Position = new Vector2(0, 500);
+            Assert.False(Util.WithinPositionRectangle(near, far, 5));
         }
 
         /// <summary>Writes a file next to the program and returns its path as the game writes them.</summary>
@@ -115,11 +121,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void MovieItemsReadTheirEffectsAndTimeFromTheirRow()
+        public void MovieItemsReadTheirEffectsAndTimeFromTheirRowAndKeepWhatAShortRowLeavesOut()
         {
             MovieItem item = new MovieItem();
             item.Read(@"Movie\story1,Level 1,GrowTitle,FadeIn,2.5,0,120,60,Center,Center".Split(','));
             Assert.Equal(new object[] { TextDisplayType.GrowTitle, ImageDisplayType.FadeIn, 255f, 2.5, 60 }, new object[] { item.TextType, item.ImageType, (float)item.FadeCount, item.Counter, item.FontSize });
+            item.Read(@"Movie\story2,The end".Split(','));
+            Assert.Equal(new object[] { "The end", 2.5, 60 }, new object[] { item.Text, item.Counter, item.FontSize });
         }
 
         [Fact]
@@ -138,10 +146,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AShotNeverHitsItsShooterWhoShootsOnlyEvery250Milliseconds()
+        public void AShotNeverHitsItsShooterWhoShootsOnlyEvery250MillisecondsNorHidesBehindSmoke()
         {
             ProjectileManager shots = new ProjectileManager(new GameServiceContainer());
             DateTime t = DateTime.Now;
+            // A falling ship's smoke puff, first in the list, hits nothing and hides no shot after it.
+            Assert.True(shots.Add(Shooter(4), ProjectileType.Smoke, ThrowableType.None, new Vector2(500, 510), 1, 4, -1, SpriteEffects.None, t));
             Assert.True(shots.Add(Shooter(5), ProjectileType.LazerGreen, ThrowableType.None, new Vector2(100, 110), 10, 5, -1, SpriteEffects.None, t));
             Assert.True(shots.Add(Shooter(6), ProjectileType.LazerGreen, ThrowableType.None, new Vector2(900, 910), 10, 6, -1, SpriteEffects.None, t.AddMilliseconds(100)));
             Assert.False(shots.Add(Shooter(5), ProjectileType.LazerGreen, ThrowableType.None, new Vector2(100, 110), 10, 5, -1, SpriteEffects.None, t.AddMilliseconds(250)));

@@ -36,9 +36,9 @@ namespace DrMazing.Input
         /// Down | Left | Right.
         /// </summary>
         public const Buttons AnyMove = Up | Down | Left | Right | UpLeft | UpRight | DownLeft | DownRight;
-        public const Buttons AnyHitButton = Punch | Switch | Escape;
+        public const Buttons AnyHitButton = Punch | Switch | Jump;
         /// <summary>
-        /// Jump, GoBack and Start are not in Any, so FromButtons drops them.
+        /// GoBack and Start are not in Any, so FromButtons drops them.
         /// </summary>
         public const Buttons Any = AnyMove | AnyHitButton | Escape;
 

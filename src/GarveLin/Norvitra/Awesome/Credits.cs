@@ -116,10 +116,10 @@ namespace GarveLin.Norvitra.Awesome
 			// bounded; 0.05 per frame is about one turn every two seconds at 60 frames per second.
 			rotate = (rotate + 0.05f) % 360;
 			yPosition -= 0.5f;
-			// The reset runs only when yPosition lands exactly on -(count * 30); with 0.5 steps
-			// from an integer start this happens, e.g. 3 items reset at -90. Lines are drawn 40
-			// apart, so the last ones are still on screen when the reset fires.
-			if (yPosition == -(_creditItems.Count() * 30))
+			// The reset runs only when yPosition lands exactly on -(count * 40); with 0.5 steps
+			// from an integer start this happens, e.g. 3 items reset at -120. Lines are drawn 40
+			// apart, so the last one has scrolled off when the reset fires.
+			if (yPosition == -(_creditItems.Count() * 40))
 			{
 				yPosition = Game1.Graphics.GraphicsDevice.Viewport.Height + 50;
 			}

@@ -354,7 +354,7 @@ namespace GarveLin.Norvitra.Awesome
                         ref DisplayManager.SpriteBatch,
                         ref _sfLargeBold,
                         "SCORE: " + DisplayManager.Scores["hero2"],
-                        new Vector2(TitleSafeRectangle.Right - 152 - _sf.MeasureString("SCORE: " + DisplayManager.Scores["hero2"]).X, TitleSafeRectangle.Top + 50),
+                        new Vector2(TitleSafeRectangle.Right - 152 - _sfLargeBold.MeasureString("SCORE: " + DisplayManager.Scores["hero2"]).X, TitleSafeRectangle.Top + 50),
                         Color.Black,
                         Color.White,
                         1f,

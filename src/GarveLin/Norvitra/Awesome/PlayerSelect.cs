@@ -165,12 +165,16 @@ namespace GarveLin.Norvitra.Awesome
                 }
                 if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping["hero"])) == Buttons.A && timeDiff.TotalMilliseconds > _timeDiffSize)
                 {
-                    // PlayerMapping is only rewritten when the characters are swapped. Otherwise
-                    // the existing mapping is kept.
+                    // PlayerMapping is set for the characters chosen, swapped or not.
                     if (!Get2PlayerSettings())
                     { 
                         DrMazing.DisplayManager.PlayerMapping["hero"] = "CharacterAnimations\\hero2Animations";
                         DrMazing.DisplayManager.PlayerMapping["hero2"] = "CharacterAnimations\\heroAnimations" ;
+                    }
+                    else
+                    {
+                        DrMazing.DisplayManager.PlayerMapping["hero"] = "CharacterAnimations\\heroAnimations";
+                        DrMazing.DisplayManager.PlayerMapping["hero2"] = "CharacterAnimations\\hero2Animations";
                     }
                     DrMazing.DisplayManager._hasTwoPlayers = true;
                     DisplayManager.level = 1;
