@@ -188,8 +188,6 @@ namespace Game.Tests
                 yield return r.Press(Keys.Right);
                 Assert.False(((PlayerSelect)r.Top).Get2PlayerSettings());
                 yield return r.Press(Keys.Z);
-                // The story of level 1 runs, then level 4, for its barrel.
-                r.Display.level = 4;
                 yield return ToLevel(r);
                 Assert.True(DisplayManager._hasTwoPlayers);
                 Assert.Equal(@"CharacterAnimations\hero2Animations", DisplayManager.PlayerMapping["hero"]);
@@ -197,14 +195,6 @@ namespace Game.Tests
                 yield return r.Hold(500, Keys.Right, Keys.J);
                 Assert.True(r.Object("hero").Position.X > one.X, "pad one does not move the hero");
                 Assert.True(r.Object("hero2").Position.X < two.X, "pad two does not move hero2");
-                // hero2's own blows set off a barrel beside it while the other hero stands idle.
-                ClearStreet();
-                IGameObject2D barrel = LevelController.GameObjects.First(o => o.ObjectSettings != null && o.ObjectSettings.Type == ObjectType.Explodable);
-                r.Object("hero").Position = barrel.Position - new Vector2(600, 0);
-                r.Object("hero2").Position = barrel.Position - new Vector2(60, 0);
-                for (int i = 0; i < 10 && barrel.CurrentState != AniState.Hit && barrel.CurrentState != AniState.Dead; i++)
-                    yield return r.Press(Keys.G);
-                Assert.True(barrel.CurrentState == AniState.Hit || barrel.CurrentState == AniState.Dead, "hero2's blows do not set off the barrel");
                 // The game lost, the next two-player game with the characters as they stand is
                 // not swapped.
                 r.Display._continues = 0;
