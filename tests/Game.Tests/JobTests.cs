@@ -26,6 +26,15 @@ namespace Game.Tests
             yield return r.Until(() => r.Top is Menu m && m.GetCurrentState() == MenuStates.OnePlayerGame, "the main menu");
         }
 
+        /// <summary>From the title to Player Select by Two Player Game.</summary>
+        static IEnumerable ToPlayerSelect(GameRun r)
+        {
+            yield return ToMainMenu(r);
+            yield return r.Press(Keys.Down);
+            yield return r.Press(Keys.Z);
+            yield return r.Until(() => r.Top is PlayerSelect, "player select");
+        }
+
         /// <summary>Skips the story with A until the level runs with its hero.</summary>
         static IEnumerable ToLevel(GameRun r)
         {
@@ -177,10 +186,7 @@ namespace Game.Tests
             GameRun.Play(r => Script(r));
             IEnumerable Script(GameRun r)
             {
-                yield return ToMainMenu(r);
-                yield return r.Press(Keys.Down);
-                yield return r.Press(Keys.Z);
-                yield return r.Until(() => r.Top is PlayerSelect, "player select");
+                yield return ToPlayerSelect(r);
                 yield return r.Press(Keys.Z);
                 Assert.True(r.Top is PlayerSelect, "A started without a second player");
                 yield return r.Press(Keys.P);
@@ -203,10 +209,7 @@ namespace Game.Tests
                 r.Object("hero2").UpdateHealth(-r.Object("hero2").ObjectSettings.MaxHealth);
                 yield return r.Until(() => GameRun.Field<bool>(r.Top, "_isOutOfContinues"), "the game-over screen");
                 yield return r.Hold(300, Keys.Z);
-                yield return ToMainMenu(r);
-                yield return r.Press(Keys.Down);
-                yield return r.Press(Keys.Z);
-                yield return r.Until(() => r.Top is PlayerSelect, "player select again");
+                yield return ToPlayerSelect(r);
                 yield return r.Press(Keys.P);
                 yield return r.Press(Keys.Z);
                 yield return ToLevel(r);
@@ -220,10 +223,7 @@ namespace Game.Tests
             GameRun.Play(r => Script(r));
             IEnumerable Script(GameRun r)
             {
-                yield return ToMainMenu(r);
-                yield return r.Press(Keys.Down);
-                yield return r.Press(Keys.Z);
-                yield return r.Until(() => r.Top is PlayerSelect, "player select");
+                yield return ToPlayerSelect(r);
                 yield return r.Hold(100, Keys.X);
                 yield return r.Until(() => r.Top is Menu, "the menu after backing out");
                 yield return r.Wait(300);
