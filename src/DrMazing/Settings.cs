@@ -20,84 +20,83 @@ namespace DrMazing
         public static CultureInfo Culture = new CultureInfo("en-US", false);
 
         /// <summary>
-        /// The masks depend on the numeric values of ObjectType. Renumbering or adding members
-        /// means rechecking every mask below.
+        /// Each mask below is the ObjectType group of the same name.
         /// </summary>
         public static bool IsThrowableItem(ObjectType item)
         {
-            return ((int)item & 2031616) > 0;
+            return ((int)item & (int)ObjectType.ThrowableItem) > 0;
         }
         public static bool IsBadGuyWithoutBoss(ObjectType item)
         {
-            return ((int)item & 2142238) > 0;
+            return ((int)item & (int)ObjectType.BadGuyWithoutBoss) > 0;
         }
         public static bool IsBadGuys(ObjectType item)
         {
-            return ((int)item & 2142270) > 0;
+            return ((int)item & (int)ObjectType.BadGuys) > 0;
         }
         public static bool IsBadGuysListing(ObjectType item)
         {
-            return ((int)item & 40990) > 0;
+            return ((int)item & (int)ObjectType.BadGuyListing) > 0;
         }
         public static bool IsBadGuysWithoutShocker(ObjectType item)
         {
-            return ((int)item & 2105374) > 0;
+            return ((int)item & (int)ObjectType.BadGuysWithoutShocker) > 0;
         }
         public static bool IsProjectileProof(ObjectType item)
         {
-            return ((int)item & 19744) > 0;
+            return ((int)item & (int)ObjectType.ProjectileProof) > 0;
         }
         public static bool IsNonMoveableItems(ObjectType item)
         {
-            return ((int)item & 896) > 0;
+            return ((int)item & (int)ObjectType.NonMoveableItems) > 0;
         }
         public static bool IsPowerUpGoodGuyAndDuplicator(ObjectType item)
         {
-            return ((int)item & 52225) > 0;
+            return ((int)item & (int)ObjectType.PowerUpGoodGuyAndDuplicator) > 0;
         }
         public static bool IsFightableObjects(ObjectType item)
         {
-            return ((int)item & 2142239) > 0;
+            return ((int)item & (int)ObjectType.FightableObjects) > 0;
         }
         public static bool IsFightableObjectsWithBoss(ObjectType item)
         {
-            return ((int)item & 2142271) > 0;
+            return ((int)item & (int)ObjectType.FightableObjectsWithBoss) > 0;
         }
         public static bool IsInadminateObject(ObjectType item)
         {
-            return ((int)item & 2037248) > 0;
+            return ((int)item & (int)ObjectType.InadimateObject) > 0;
         }
 
         /// <summary>
-        /// The same rule applies here to the numeric values of AniState.
+        /// Here the masks are the AniState groups of the same name.
         /// </summary>
         public static bool IsAniInteractionEnd(AniState item)
         {
-            return ((int)item & 2114400) > 0;
+            return ((int)item & (int)AniState.AniInteractionEnd) > 0;
         }
         public static bool IsFight(AniState item)
         {
-            return ((int)item & 622616) > 0;
+            return ((int)item & (int)AniState.Fight) > 0;
         }
         public static bool IsNonIdle(AniState item)
         {
-            return ((int)item & 1606784) > 0;
+            return ((int)item & (int)AniState.NonIdle) > 0;
         }
         public static bool IsJumpKicking(AniState item)
         {
-            return ((int)item & 557056) > 0;
+            return ((int)item & (int)AniState.JumpKicking) > 0;
         }
         public static bool IsFinallyDead(AniState item)
         {
-            return ((int)item & 2113632) > 0;
+            return ((int)item & (int)AniState.FinallyDead) > 0;
         }
         public static bool IsOnGround(AniState item)
         {
-            return ((int)item & 2122784) > 0;
+            return ((int)item & (int)AniState.OnGround) > 0;
         }
         public static bool IsDying(AniState item)
         {
-            return ((int)item & 2097152) > 0;
+            return ((int)item & (int)AniState.Dying) > 0;
         }
     }
 }
