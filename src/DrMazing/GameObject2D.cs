@@ -253,7 +253,7 @@ namespace DrMazing
             {
                // Percentage of max health, rounded: 45 of 120 gives 37.5, shown as 38. A MaxHealth
                // of 0 yields infinity or NaN rather than throwing.
-               return (float)Math.Round(((((float)_currentHealth) / (_modelSettings.MaxHealth)) * 100));
+               return (float)Math.Round((_currentHealth / _modelSettings.MaxHealth) * 100);
             }
             else
             {

@@ -367,7 +367,7 @@ namespace DrMazing
                 position = camera.TransformLevel(position, 1);
                 DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 DisplayManager.SpriteBatch.Draw(LevelController.InteractionTextureData["wormhole"],
-                                                new Vector2((float)position.X, (float)position.Y),
+                                                new Vector2(position.X, position.Y),
                                                 new Rectangle(0, 0, LevelController.InteractionTextureData["wormhole"].Width, LevelController.InteractionTextureData["wormhole"].Height),
                                                 new Microsoft.Xna.Framework.Color(255, 255, 255, 255),
                                                 offSet,

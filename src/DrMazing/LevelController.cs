@@ -1859,11 +1859,11 @@ namespace DrMazing
                             }
                             if (backgroundItems[i].MoveState == true)
                             {
-                                onRotate += (float)backgroundItems[i].Speed;
+                                onRotate += backgroundItems[i].Speed;
                             }
                             else
                             {
-                                onRotate -= (float)backgroundItems[i].Speed;
+                                onRotate -= backgroundItems[i].Speed;
                             }
 
                             //reset the pinwheel for when they turn around                                    

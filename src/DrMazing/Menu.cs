@@ -547,11 +547,11 @@ namespace DrMazing
 				}
 				if (toggleBackground)
 				{
-					xPosition -= (float)0.2; 
+					xPosition -= 0.2f; 
 				}
 				else
 				{
-					xPosition += (float)0.2;
+					xPosition += 0.2f;
 				}
 			}
 			// Runs even while the screen is inactive. After an unlock, the lists with the unlock
@@ -598,7 +598,7 @@ namespace DrMazing
 			{
 				// The origin is the text's center, so each item is centered on x 470 and scales
 				// around its middle. Rows are 30 px apart, starting at y 400.
-				Vector2 _origin = new Vector2 ((float)_sfLrg.MeasureString(states[selectStates[highlight][i]].StateText).X / 2,_sfLrg.MeasureString(states[selectStates[highlight][i]].StateText).Y / 2);	
+				Vector2 _origin = new Vector2 (_sfLrg.MeasureString(states[selectStates[highlight][i]].StateText).X / 2,_sfLrg.MeasureString(states[selectStates[highlight][i]].StateText).Y / 2);	
 				if (subhighlight == i)
 				{	
 					Util.DrawShadowText(ref DisplayManager.SpriteBatch, ref _sfLrg, states[selectStates[highlight][i]].StateText, 
@@ -624,9 +624,9 @@ namespace DrMazing
 			}
 			
 			Util.DrawShadowText (ref DisplayManager.SpriteBatch, ref _sf, "AlmeVex Studios " + '\u00A9' + " 2010", 
-				new Vector2(Game1.Graphics.GraphicsDevice.Viewport.TitleSafeArea.Right - _sf.MeasureString("AlmeVex Studios " + '\u00A9' + " 2010").X - 60, (int)Game1.Graphics.GraphicsDevice.Viewport.Height - 80), Color.Black, Color.White);
+				new Vector2(Game1.Graphics.GraphicsDevice.Viewport.TitleSafeArea.Right - _sf.MeasureString("AlmeVex Studios " + '\u00A9' + " 2010").X - 60, Game1.Graphics.GraphicsDevice.Viewport.Height - 80), Color.Black, Color.White);
 			Util.DrawShadowText (ref DisplayManager.SpriteBatch, ref _sf, "www.almevexstudios.example", 
-				new Vector2(Game1.Graphics.GraphicsDevice.Viewport.TitleSafeArea.Right - _sf.MeasureString("www.almevexstudios.example").X - 60, (int)Game1.Graphics.GraphicsDevice.Viewport.Height - 60), Color.Black, Color.White);
+				new Vector2(Game1.Graphics.GraphicsDevice.Viewport.TitleSafeArea.Right - _sf.MeasureString("www.almevexstudios.example").X - 60, Game1.Graphics.GraphicsDevice.Viewport.Height - 60), Color.Black, Color.White);
 			
 			DisplayManager.SpriteBatch.End();
 		}

@@ -11,14 +11,14 @@ namespace DrMazing.Input
         /// <summary>
         /// Each direction combines D-pad and left stick so either one counts as the same move.
         /// </summary>
-        public const Buttons Up = (Buttons)(Buttons.DPadUp | Buttons.LeftThumbstickUp);
-        public const Buttons Down = (Buttons)(Buttons.DPadDown | Buttons.LeftThumbstickDown);
-        public const Buttons Left = (Buttons)(Buttons.DPadLeft | Buttons.LeftThumbstickLeft);
-        public const Buttons Right = (Buttons)(Buttons.DPadRight | Buttons.LeftThumbstickRight);
-        public const Buttons UpLeft = (Buttons)(Buttons.DPadUp | Buttons.DPadLeft | Buttons.LeftThumbstickUp | Buttons.LeftThumbstickLeft);
-        public const Buttons UpRight = (Buttons)(Buttons.DPadUp | Buttons.DPadRight | Buttons.LeftThumbstickUp | Buttons.LeftThumbstickRight);
-        public const Buttons DownLeft = (Buttons)(Buttons.DPadDown | Buttons.DPadLeft | Buttons.LeftThumbstickDown | Buttons.LeftThumbstickLeft);
-        public const Buttons DownRight = (Buttons)(Buttons.DPadDown | Buttons.DPadRight | Buttons.LeftThumbstickDown | Buttons.LeftThumbstickRight);
+        public const Buttons Up = Buttons.DPadUp | Buttons.LeftThumbstickUp;
+        public const Buttons Down = Buttons.DPadDown | Buttons.LeftThumbstickDown;
+        public const Buttons Left = Buttons.DPadLeft | Buttons.LeftThumbstickLeft;
+        public const Buttons Right = Buttons.DPadRight | Buttons.LeftThumbstickRight;
+        public const Buttons UpLeft = Buttons.DPadUp | Buttons.DPadLeft | Buttons.LeftThumbstickUp | Buttons.LeftThumbstickLeft;
+        public const Buttons UpRight = Buttons.DPadUp | Buttons.DPadRight | Buttons.LeftThumbstickUp | Buttons.LeftThumbstickRight;
+        public const Buttons DownLeft = Buttons.DPadDown | Buttons.DPadLeft | Buttons.LeftThumbstickDown | Buttons.LeftThumbstickLeft;
+        public const Buttons DownRight = Buttons.DPadDown | Buttons.DPadRight | Buttons.LeftThumbstickDown | Buttons.LeftThumbstickRight;
         public const Buttons Jump = Buttons.A;
         public const Buttons Punch = Buttons.X;
         public const Buttons Switch = Buttons.Y;

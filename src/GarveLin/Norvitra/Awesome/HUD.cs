@@ -425,7 +425,7 @@ namespace GarveLin.Norvitra.Awesome
         public void DisplayString(String info)
         {
             DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
-            DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle(10, (Game1.Graphics.GraphicsDevice.Viewport.Height / 2) + 80, (Game1.Graphics.GraphicsDevice.Viewport.Width - 20), 100), new Rectangle(504, 409, 1, 1), new Color(0, 0, 0, (int)128));
+            DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle(10, (Game1.Graphics.GraphicsDevice.Viewport.Height / 2) + 80, (Game1.Graphics.GraphicsDevice.Viewport.Width - 20), 100), new Rectangle(504, 409, 1, 1), new Color(0, 0, 0, 128));
             DisplayManager.SpriteBatch.DrawString(_sf, info, new Vector2(10, (Game1.Graphics.GraphicsDevice.Viewport.Height / 2) + 85), Color.White);
             DisplayManager.SpriteBatch.End();
         }
@@ -434,7 +434,7 @@ namespace GarveLin.Norvitra.Awesome
             // SaveState restores the device render states at End, so the full-screen overlays
             // leave the game's own states untouched.
             DisplayManager.SpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
-            DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle(0, 0, Game1.Graphics.GraphicsDevice.Viewport.Width, Game1.Graphics.GraphicsDevice.Viewport.Height), new Rectangle(504, 409, 1, 1), new Color(0, 0, 0, (int)128));
+            DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle(0, 0, Game1.Graphics.GraphicsDevice.Viewport.Width, Game1.Graphics.GraphicsDevice.Viewport.Height), new Rectangle(504, 409, 1, 1), new Color(0, 0, 0, 128));
             DisplayManager.SpriteBatch.DrawString(_sfExtraLarge, "YOU FAILED!", new Vector2(Game1.Graphics.GraphicsDevice.Viewport.TitleSafeArea.Left+50, (Game1.Graphics.GraphicsDevice.Viewport.Height / 2) + 85), Color.Red);
             DisplayManager.SpriteBatch.DrawString(_sfLarge, "Coninues Left: " + continues, new Vector2(Game1.Graphics.GraphicsDevice.Viewport.TitleSafeArea.Left+50, (Game1.Graphics.GraphicsDevice.Viewport.Height / 2) - 85), Color.White);
             // The button icon sits after the measured width of "Press ", filling the blank gap
@@ -505,7 +505,7 @@ namespace GarveLin.Norvitra.Awesome
             counterTimer1 += gameTime.ElapsedGameTime.Milliseconds;
             counterTimer2 += gameTime.ElapsedGameTime.Milliseconds;
             DisplayManager.SpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
-            DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle(0, 0, Game1.Graphics.GraphicsDevice.Viewport.Width, Game1.Graphics.GraphicsDevice.Viewport.Height), new Rectangle(504, 409, 1, 1), new Color(0, 0, 0, (int)128));
+            DisplayManager.SpriteBatch.Draw(LevelController.BackgroundTextureData["BackgroundObjects\\backgroundItems"], new Rectangle(0, 0, Game1.Graphics.GraphicsDevice.Viewport.Width, Game1.Graphics.GraphicsDevice.Viewport.Height), new Rectangle(504, 409, 1, 1), new Color(0, 0, 0, 128));
 
             Util.DrawShadowText(ref DisplayManager.SpriteBatch, ref _sfExtraLarge, "LEVEL COMPLETE!", new Vector2
                 (Game1.Graphics.GraphicsDevice.Viewport.Width / 2, 85),
