@@ -241,7 +241,7 @@ namespace DrMazing
                     {
                         // Walk right. The stored facing key is read by the object's Update through
                         // PreviousKeyStateMapping to choose the sprite direction.
-                        if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[user.ObjectSettings.DisplayName])) == (Buttons.DPadRight | Buttons.LeftThumbstickRight))
+                        if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[user.ObjectSettings.DisplayName])) == InputSettings.Right)
                         {
                             walkVector.X += movement;
                             if (user.IsJumping == false)
@@ -252,7 +252,7 @@ namespace DrMazing
                         }
                         // Up-right diagonal: moves on both axes by the same per-frame amount, so
                         // diagonal speed is about 1.41 times the straight speed.
-                        if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[user.ObjectSettings.DisplayName])) == (Buttons.DPadRight | Buttons.DPadUp | Buttons.LeftThumbstickRight | Buttons.LeftThumbstickUp))
+                        if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[user.ObjectSettings.DisplayName])) == InputSettings.UpRight)
                         {
                             walkVector.X += movement;
                             walkVector.Y -= movement;
@@ -262,7 +262,7 @@ namespace DrMazing
                             }
                             DrMazing.DisplayManager.PreviousKeyStateMapping[user.ObjectSettings.DisplayName] = PreviousKeyState.Right;
                         }
-                        if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[user.ObjectSettings.DisplayName])) == (Buttons.DPadLeft | Buttons.LeftThumbstickLeft))
+                        if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[user.ObjectSettings.DisplayName])) == InputSettings.Left)
                         {
                             walkVector.X -= movement;
                             if (user.IsJumping == false)
@@ -271,7 +271,7 @@ namespace DrMazing
                             }
                             DrMazing.DisplayManager.PreviousKeyStateMapping[user.ObjectSettings.DisplayName] = PreviousKeyState.Left;
                         }
-                        if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[user.ObjectSettings.DisplayName])) == (Buttons.DPadLeft | Buttons.DPadUp | Buttons.LeftThumbstickLeft | Buttons.LeftThumbstickUp))
+                        if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[user.ObjectSettings.DisplayName])) == InputSettings.UpLeft)
                         {
                             walkVector.X -= movement;
                             walkVector.Y -= movement;
@@ -283,26 +283,26 @@ namespace DrMazing
                         }
                         // Walking down or up sets the walk animation even in mid-jump, unlike left
                         // and right, which leave the jump animation alone.
-                        if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[user.ObjectSettings.DisplayName])) == (Buttons.DPadDown | Buttons.LeftThumbstickDown))
+                        if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[user.ObjectSettings.DisplayName])) == InputSettings.Down)
                         {
                             walkVector.Y += movement;
                             SetWalkingState(ref user);
                         }
-                        if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[user.ObjectSettings.DisplayName])) == (Buttons.DPadDown | Buttons.DPadLeft | Buttons.LeftThumbstickDown | Buttons.LeftThumbstickLeft))
+                        if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[user.ObjectSettings.DisplayName])) == InputSettings.DownLeft)
                         {
                             walkVector.Y += movement;
                             walkVector.X -= movement;
                             SetWalkingState(ref user);
                             DrMazing.DisplayManager.PreviousKeyStateMapping[user.ObjectSettings.DisplayName] = PreviousKeyState.Left;
                         }
-                        if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[user.ObjectSettings.DisplayName])) == (Buttons.DPadDown | Buttons.DPadRight | Buttons.LeftThumbstickDown | Buttons.LeftThumbstickRight))
+                        if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[user.ObjectSettings.DisplayName])) == InputSettings.DownRight)
                         {
                             walkVector.Y += movement;
                             walkVector.X += movement;
                             SetWalkingState(ref user);
                             DrMazing.DisplayManager.PreviousKeyStateMapping[user.ObjectSettings.DisplayName] = PreviousKeyState.Right;
                         }
-                        if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[user.ObjectSettings.DisplayName])) == (Buttons.DPadUp | Buttons.LeftThumbstickUp))
+                        if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[user.ObjectSettings.DisplayName])) == InputSettings.Up)
                         {
                             walkVector.Y -= movement;
                             SetWalkingState(ref user);
@@ -492,7 +492,7 @@ namespace DrMazing
                     // With no buttons held, the hero only returns to idle when the current state
                     // is not one that must finish on its own and the animation is on frame 0 or
                     // walking. This keeps attack and hit animations from being cut off.
-                    if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[user.ObjectSettings.DisplayName])) == (Buttons)0 && Settings.IsNonIdle(user.CurrentState) == false && Settings.IsDying(user.CurrentState) == false)
+                    if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping[user.ObjectSettings.DisplayName])) == InputSettings.None && Settings.IsNonIdle(user.CurrentState) == false && Settings.IsDying(user.CurrentState) == false)
                     {
                         if (user.FrameCount == 0 || user.CurrentState == AniState.Walk)
                         {

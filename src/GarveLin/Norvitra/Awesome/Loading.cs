@@ -234,7 +234,7 @@ namespace GarveLin.Norvitra.Awesome
 
             // Converts Stopwatch ticks to 100-ns TimeSpan ticks. With Frequency 3,000,000, a delta
             // of 100,000 gives 333,333 ticks, or 33.3 ms.
-            TimeSpan elapsed = TimeSpan.FromTicks((delta * 10000000 / System.Diagnostics.Stopwatch.Frequency));
+            TimeSpan elapsed = TimeSpan.FromTicks((delta * TimeSpan.TicksPerSecond / System.Diagnostics.Stopwatch.Frequency));
 
             // Use the precomputed GameTime object that we cached inside the load screen object.
             return new GameTime(loadStartTime.TotalGameTime + elapsed,

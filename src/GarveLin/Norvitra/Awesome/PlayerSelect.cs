@@ -153,8 +153,8 @@ namespace GarveLin.Norvitra.Awesome
                     return;
                 }
                 //Checks for Input to swap the characters
-                if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping["hero"])) == (Buttons.DPadLeft | Buttons.LeftThumbstickLeft) ||
-                    InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping["hero"])) == (Buttons.DPadRight | Buttons.LeftThumbstickRight))
+                if (InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping["hero"])) == InputSettings.Left ||
+                    InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping["hero"])) == InputSettings.Right)
                 {
                     // The 250 ms gap stops one held press from toggling the character every frame.
                     if (timeDiff.TotalMilliseconds > _timeDiffSize)
