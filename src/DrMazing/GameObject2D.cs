@@ -596,10 +596,10 @@ namespace DrMazing
          return -1;
       }
 
-      public void UpdateHealth(Int32 removeHealthPoints)
+      public void UpdateHealth(Int32 healthChange)
       {
          // Adds the argument, so damage must be passed as a negative number.
-         _currentHealth += removeHealthPoints;
+         _currentHealth += healthChange;
       }
       #region Animation
       public void SetState(AniState newState)
@@ -647,7 +647,7 @@ namespace DrMazing
          {
             Vector2 origin = new Vector2(0, 0);
             _frameElapsed += gameTime.ElapsedGameTime.TotalSeconds;
-            float animationFramePerSec = .060f;
+            float secondsPerFrame = .060f;
             // Frame delay in seconds: jumps, non-boss punches and throws advance every 0.025 s,
             // bosses every 0.040 s, and dying every 0.5 s, which overrides the rest.
             if (_currentState == AniState.Jump ||
@@ -655,17 +655,17 @@ namespace DrMazing
                 _currentState == AniState.Punch2 && _modelSettings.Type != ObjectType.Boss ||
                 _currentState == AniState.Throw)
             {
-               animationFramePerSec = .025f;
+               secondsPerFrame = .025f;
             }
             if (_modelSettings.Type == ObjectType.Boss)
             {
-               animationFramePerSec = .040f;
+               secondsPerFrame = .040f;
             }
             if (_currentState == AniState.Dying)
             {
-               animationFramePerSec = .500f;
+               secondsPerFrame = .500f;
             }
-            if (_frameElapsed > animationFramePerSec)
+            if (_frameElapsed > secondsPerFrame)
             {
                // The modulo keeps the frame in 0 to max-1; MaxFrames of 0 would throw
                // DivideByZeroException here.
@@ -804,17 +804,17 @@ namespace DrMazing
                   }
                   // The shadow is a half-height copy rotated about 3.2 radians (nearly upside
                   // down) and tinted translucent black, placed under the feet.
-                  Int32 x = (Int32)_cameraPosition.Y + _sourceRectangle.Height / 2 - 5 + offSetY;
+                  Int32 shadowY = (Int32)_cameraPosition.Y + _sourceRectangle.Height / 2 - 5 + offSetY;
                   if (_currentState == AniState.Jump || _currentState == AniState.JumpKick || _currentState == AniState.Fall)
                   {
-                     x = (Int32)_jumpPosition.Y + _sourceRectangle.Height / 2 - 10;
+                     shadowY = (Int32)_jumpPosition.Y + _sourceRectangle.Height / 2 - 10;
                   }
                   if (ObjectSettings.Type == ObjectType.BadGuy || _currentState == AniState.Dead)
                   {
-                     x = x - 5;
+                     shadowY = shadowY - 5;
                   }
                   DisplayManager.SpriteBatch.Draw(_currentAnimation,
-                     new Rectangle((Int32)(_cameraPosition.X), x, _sourceRectangle.Width, _sourceRectangle.Height / 2), _sourceRectangle,
+                     new Rectangle((Int32)(_cameraPosition.X), shadowY, _sourceRectangle.Width, _sourceRectangle.Height / 2), _sourceRectangle,
                                    new Color(0, 0, 0, 85), 3.2f + offSetRotate, new Vector2(_sourceRectangle.Width / 2, _sourceRectangle.Height), flip, 0);
 
                   DisplayManager.SpriteBatch.Draw(_currentAnimation, _cameraPosition, _sourceRectangle, Color.White, 0, origin, 1.2f, _setFacingLocation, 0);

@@ -16,13 +16,13 @@ namespace DrMazing
         private Boolean disposed;
         ContentManager content;
         TimeSpan scaleIn = TimeSpan.FromSeconds(2.0);
-        private List<Projectile>  UpdateObjectPositions = new List<Projectile>();
+        private List<Projectile>  _newItems = new List<Projectile>();
 
         public ProjectileManager(IServiceProvider serviceProvider)
         {
             content = new ContentManager(serviceProvider, "Content");
             _projectiles = new List<Projectile>();
-            UpdateObjectPositions = new List<Projectile>();
+            _newItems = new List<Projectile>();
         }
 
         ~ProjectileManager()
@@ -50,7 +50,7 @@ namespace DrMazing
                 if (disposing)
                 {
                     _projectiles.Clear();
-                    UpdateObjectPositions.Clear();
+                    _newItems.Clear();
                     content.Unload();
                 }
             }
@@ -63,16 +63,16 @@ namespace DrMazing
         /// </summary>
         public List<Projectile> GetNewItems()
         {
-            return this.UpdateObjectPositions;
+            return this._newItems;
         }
 
         public void ClearNewItems()
         {
-            this.UpdateObjectPositions.Clear();
-            this.UpdateObjectPositions = new List<Projectile>();
+            this._newItems.Clear();
+            this._newItems = new List<Projectile>();
         }
 
-        public Boolean Add(IGameObject2D fromObject, ProjectileType projectileType, ThrowableType throwableType, Vector2 position, float speed, int fromID, int throwID, SpriteEffects facingPosition, DateTime timeStamp)
+        public Boolean Add(IGameObject2D fromObject, ProjectileType projectileType, ThrowableType throwableType, Vector2 position, float speed, int fromID, int throwID, SpriteEffects facing, DateTime timeStamp)
         {
             //to prevent spam bullets
             if (_lastShot.Count() == 0 || (!_lastShot.ContainsKey(fromID)) || (_lastShot.ContainsKey(fromID) && ((timeStamp.Ticks / TimeSpan.TicksPerMillisecond) - (_lastShot[fromID].Ticks / TimeSpan.TicksPerMillisecond)) > (250)))
@@ -82,7 +82,7 @@ namespace DrMazing
                 p.StartPosition = p.CurrentPosition = position;
                 p.Speed = speed;
                 p.ShotFrom = fromID;
-                p.Facing = facingPosition;
+                p.Facing = facing;
                 p.TimeStamp = timeStamp;
                 p.OffSet = 0;
                 p.OffSetX = 0;
@@ -464,10 +464,7 @@ namespace DrMazing
                     // DistanceCount grows by Speed, so this condition is met only for some values.
                     // With Speed 1 it is met on every fifth frame inside the 21..119 window, and
                     // each time a smoke puff is added at the ship's position in level space.
-                    float rand = projectile.DistanceCount % 5;
-
-
-                    if (rand == 1)
+                    if (projectile.DistanceCount % 5 == 1)
                     {
                         Projectile p = new Projectile();
                         p.ProjectileType = ProjectileType.Smoke;
@@ -851,7 +848,7 @@ namespace DrMazing
 
         /// <summary>
         /// Throwables use the same arc as grenades, but store their position in level space. When
-        /// they land, past DistanceCount 360, they are queued once in UpdateObjectPositions and
+        /// they land, past DistanceCount 360, they are queued once in _newItems and
         /// then marked complete. Unknown types fall back to the first trashcan sprite.
         /// </summary>
         public Projectile DrawProjectileThrowable(Projectile projectile, Camera2D camera)
@@ -927,7 +924,7 @@ namespace DrMazing
                     // Since StartPosition is also overwritten, the queued projectile reports its
                     // landing spot as its start.
                     projectile.CurrentPosition = projectile.StartPosition = newPos;
-                    this.UpdateObjectPositions.Add(projectile);
+                    this._newItems.Add(projectile);
                 }
                 projectile.IsComplete = true;
             }
