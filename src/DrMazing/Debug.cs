@@ -46,9 +46,7 @@ namespace DrMazing
             // The ids are sorted as text, so 10 comes before 9.
             orderedDeadIDs = orderedDeadIDs.OrderBy(x => x).ToList();
 
-            string basicCount = string.Join(",", orderedDeadIDs.ToArray());
-
-            Util.DrawShadowText(ref DisplayManager.SpriteBatch, ref _sf, basicCount, new Vector2(30, 70), Color.Black, Color.White, 1, Vector2.Zero);
+            Util.DrawShadowText(ref DisplayManager.SpriteBatch, ref _sf, string.Join(",", orderedDeadIDs.ToArray()), new Vector2(30, 70), Color.Black, Color.White, 1, Vector2.Zero);
             #endregion
 
             Util.DrawShadowText(ref DisplayManager.SpriteBatch, ref _sf, deadIDs.Count().ToString(), new Vector2(30, 100), Color.Black, Color.White, 1, Vector2.Zero);

@@ -18,7 +18,7 @@ namespace DrMazing
         private Texture2D previous;
         private Color[,] itemColors;
         
-        private int heightCounter = 0;
+        private int updateCount = 0;
         private float rotation;
 
         public MeltScreen(ContentManager content)
@@ -48,7 +48,7 @@ namespace DrMazing
         {
             // The effect lasts 200 updates. At 0.005 per update, the rotation reaches 1 radian by
             // then.
-            return heightCounter >= 200;
+            return updateCount >= 200;
         }
 
         public void Update(GameTime gameTime)
@@ -58,7 +58,7 @@ namespace DrMazing
             if (previous != screenshot)
                 previous.Dispose();
             previous = screenshot;
-            heightCounter++;
+            updateCount++;
         }
 
         public void Draw(GameTime gameTime)

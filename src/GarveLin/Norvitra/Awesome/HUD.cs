@@ -527,15 +527,15 @@ namespace GarveLin.Norvitra.Awesome
                     
                     );
 
-                String t = "Player 1";
+                String highScoreLabel = "Player 1";
                 // Higher score wins the label; equal scores override both earlier choices with
                 // "Both".
                 if (DisplayManager.Scores["hero"] < DisplayManager.Scores["hero2"])
-                    t = "Player 2";
+                    highScoreLabel = "Player 2";
                 if (DisplayManager.Scores["hero"] == DisplayManager.Scores["hero2"])
-                    t = "Both";
+                    highScoreLabel = "Both";
 
-                Util.DrawShadowText(ref DisplayManager.SpriteBatch, ref _sfLarge, t, new Vector2
+                Util.DrawShadowText(ref DisplayManager.SpriteBatch, ref _sfLarge, highScoreLabel, new Vector2
                     (Game1.Graphics.GraphicsDevice.Viewport.Width / 2 + 5, 105),
                     Color.Black,
                     Color.Yellow,

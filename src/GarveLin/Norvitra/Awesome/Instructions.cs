@@ -133,10 +133,9 @@ namespace GarveLin.Norvitra.Awesome
 
         public override void Draw(GameTime gameTime)
         {
-            Viewport viewPort = Game1.Graphics.GraphicsDevice.Viewport;
             // Title safe area keeps the footer prompts clear of screen edges that some displays
             // crop.
-            Rectangle safePos = viewPort.TitleSafeArea;
+            Rectangle safeArea = Game1.Graphics.GraphicsDevice.Viewport.TitleSafeArea;
 
             DisplayManager.GraphicsDevice.Clear(ClearOptions.Target, Color.Black, 0, 0);
             DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
@@ -148,18 +147,18 @@ namespace GarveLin.Norvitra.Awesome
 			// The offset is measured on mixed-case text while uppercase is drawn, so centring is
 			// approximate; the +15 nudges it.
 			Misc.Util.DrawShadowText(ref DisplayManager.SpriteBatch, ref _sfJumbo, "INSTRUCTIONS",
-                     new Vector2(Game1.Graphics.GraphicsDevice.Viewport.Width / 2 - _sfJumbo.MeasureString("Instructions").X / 2f + 15, safePos.Top), 
+                     new Vector2(Game1.Graphics.GraphicsDevice.Viewport.Width / 2 - _sfJumbo.MeasureString("Instructions").X / 2f + 15, safeArea.Top), 
                      Color.Black, Color.White, 1, 
                      Vector2.Zero);
 			
 			Misc.Util.DrawShadowText(ref DisplayManager.SpriteBatch, ref _sfLarge, "NEXT",
-	                     new Vector2((Game1.Graphics.GraphicsDevice.Viewport.Width / 2) + 120 + _aButton.Width + 5, safePos.Bottom - 125), 
+	                     new Vector2((Game1.Graphics.GraphicsDevice.Viewport.Width / 2) + 120 + _aButton.Width + 5, safeArea.Bottom - 125), 
 	                     Color.Black, Color.LightYellow, 1, 
 	                     Vector2.Zero);	
 			// The A icon is forced to 60x60 while the label position above uses its texture width.
-			DisplayManager.SpriteBatch.Draw(_aButton, new Rectangle(Game1.Graphics.GraphicsDevice.Viewport.Width / 2 + 120, safePos.Bottom - 140, 60, 60), Color.White);
+			DisplayManager.SpriteBatch.Draw(_aButton, new Rectangle(Game1.Graphics.GraphicsDevice.Viewport.Width / 2 + 120, safeArea.Bottom - 140, 60, 60), Color.White);
 			
-			DisplayManager.SpriteBatch.Draw(_bButton, new Rectangle(Game1.Graphics.GraphicsDevice.Viewport.Width / 2 - 120, safePos.Bottom - 140, _bButton.Width, _bButton.Height), Color.White);
+			DisplayManager.SpriteBatch.Draw(_bButton, new Rectangle(Game1.Graphics.GraphicsDevice.Viewport.Width / 2 - 120, safeArea.Bottom - 140, _bButton.Width, _bButton.Height), Color.White);
 
             DisplayManager.SpriteBatch.End();
         }

@@ -106,7 +106,6 @@ namespace GarveLin.Norvitra.Awesome
             TimeSpan timeDiff = new TimeSpan();
             // Every timed check below compares against the last accepted press by the hero. An
             // entry for "hero" must already exist, or the indexer throws KeyNotFoundException.
-            DateTime oldTime = DrMazing.DisplayManager.OldKeyPressMapping["hero"]; ;
             timeDiff = DateTime.Now.Subtract(DrMazing.DisplayManager.OldKeyPressMapping["hero"]);
             if (!DidPlayer2PressStart())
             {
