@@ -372,18 +372,18 @@ namespace DrMazing
         public IGameObject2D MoveGameObject(IGameObject2D gameObject, IGameObject2D hero,
             float distance)
         {
-            Vector2 hero2 = hero.Position;
+            Vector2 targetPosition = hero.Position;
             switch(gameObject.WalkState)
             {
                 case WalkState.Random:
-                    hero2 = new Vector2(hero2.X + (Util.random.Next(0, 20) - Util.random.Next(0, 20)), 
-                        -Util.random.Next(0, 1) * ((float)Math.Sqrt(hero2.Y)));
+                    targetPosition = new Vector2(targetPosition.X + (Util.random.Next(0, 20) - Util.random.Next(0, 20)), 
+                        -Util.random.Next(0, 1) * ((float)Math.Sqrt(targetPosition.Y)));
                     break;
                 case WalkState.HoldBack:
                     distance = -distance;
                     break;
             }
-            if (gameObject.Position.X <= hero2.X)
+            if (gameObject.Position.X <= targetPosition.X)
             {
                 gameObject.Position += new Vector2(distance, 0f);
                 gameObject.SetFacingLocation = SpriteEffects.None;
@@ -394,7 +394,7 @@ namespace DrMazing
                 gameObject.SetFacingLocation = SpriteEffects.FlipHorizontally;
             }
 
-            if (gameObject.Position.Y <= hero2.Y)
+            if (gameObject.Position.Y <= targetPosition.Y)
             {
                 gameObject.Position += new Vector2(0f, distance);
             }
@@ -416,7 +416,7 @@ namespace DrMazing
         public IGameObject2D JumpGameObject(IGameObject2D boss, IGameObject2D hero,
             float distance, Camera2D camera)
         {
-            Vector2 CurrentPosition = new Vector2(boss.StartPosition.X, boss.StartPosition.Y);
+            Vector2 startPosition = new Vector2(boss.StartPosition.X, boss.StartPosition.Y);
             Vector2 DesiredPosition = Vector2.Zero;
             boss.IsJumping = true;
 
@@ -424,8 +424,8 @@ namespace DrMazing
             if (boss.jumpTime < 10)
             {
                 jumpAngle = 360 - ((9 - boss.jumpTime) * 40);
-                DesiredPosition = new Vector2((int)(CurrentPosition.X + jumpOffSet - Math.Abs(Math.Cos(MathHelper.ToRadians(jumpAngle))))
-                    , (int)(CurrentPosition.Y - Math.Abs((Math.Sin(MathHelper.ToRadians(jumpAngle))) * jumpAngle + 10)));
+                DesiredPosition = new Vector2((int)(startPosition.X + jumpOffSet - Math.Abs(Math.Cos(MathHelper.ToRadians(jumpAngle))))
+                    , (int)(startPosition.Y - Math.Abs((Math.Sin(MathHelper.ToRadians(jumpAngle))) * jumpAngle + 10)));
                 boss.Position = DesiredPosition;
                 if (boss.SetFacingLocation == SpriteEffects.FlipHorizontally)
                 {

@@ -65,11 +65,11 @@ namespace DrMazing
         private float tempValue;
         private int _id;
         private int _level;
-        private Dictionary<string, Texture2D> _texttureSet = new Dictionary<string, Texture2D>();
+        private Dictionary<string, Texture2D> _textureSet = new Dictionary<string, Texture2D>();
         private float offSet;
         private SpriteEffects _facing;
         private string _modelName;
-        private string[] _states = new string[]{"Head", "Torso", "Arm", "Arm", "Leg", "Leg", "Shoe", "Shoe"};
+        private string[] _bodyParts = new string[]{"Head", "Torso", "Arm", "Arm", "Leg", "Leg", "Shoe", "Shoe"};
         private int[] _offSetCollection;
         private int[] _offSetDistanceCollection;
         private int[] _rotationStartCollection;
@@ -217,13 +217,13 @@ namespace DrMazing
             _isComplete = false;
             _modelName = modelName;
             
-            _offSetCollection = new int[_states.Count()];
-            _offSetDistanceCollection = new int[_states.Count()];
-            _rotationStartCollection = new int[_states.Count()];
+            _offSetCollection = new int[_bodyParts.Count()];
+            _offSetDistanceCollection = new int[_bodyParts.Count()];
+            _rotationStartCollection = new int[_bodyParts.Count()];
             // The part order is shuffled once per instance, so which part flies left or right (by
             // odd or even index in Explode) changes between explosions. The three per-part arrays
             // are indexed by this shuffled order.
-            _states = Util.RandomizeStrings(_states);
+            _bodyParts = Util.RandomizeStrings(_bodyParts);
             offSet = 0;
             tempValue = 0;
             
@@ -244,7 +244,7 @@ namespace DrMazing
                 }
             }
             
-            for(int i = 0; i < _states.Count(); i++)
+            for(int i = 0; i < _bodyParts.Count(); i++)
             {
                 _offSetCollection[i] = 0;
                 // Each part drifts sideways by a random 0 to 6 pixels per frame; Next's upper
@@ -453,7 +453,7 @@ namespace DrMazing
         {
             float animationSpeed = .08F;
 
-            for(int i = 0; i < _states.Count(); i++)
+            for(int i = 0; i < _bodyParts.Count(); i++)
             {
                 string modelName = _modelName;
                 // Hero models are drawn from the art named in PlayerMapping (hero or hero2), not
@@ -471,7 +471,7 @@ namespace DrMazing
                 }
                 // Models without a sprite for this part are skipped, so a model missing arm art
                 // still bursts its other parts.
-                if(!LevelController.TextureData["bodyParts"].TextureInfo.ContainsKey(modelName + _states[i]))
+                if(!LevelController.TextureData["bodyParts"].TextureInfo.ContainsKey(modelName + _bodyParts[i]))
                     continue;
 
                 if (_frameElapsed > animationSpeed)
@@ -485,8 +485,8 @@ namespace DrMazing
 
                 Vector2 middle = new Vector2(LevelController.TextureData["bodyParts"].Dimensions.X / 2,
                                              LevelController.TextureData["bodyParts"].Dimensions.Y);
-                int pixelY = LevelController.TextureData["bodyParts"].TextureInfo[modelName + _states[i]][0] * (int)LevelController.TextureData["bodyParts"].Dimensions.Y;
-                int pixelX = LevelController.TextureData["bodyParts"].TextureInfo[modelName + _states[i]][1] * (int)LevelController.TextureData["bodyParts"].Dimensions.X;
+                int pixelY = LevelController.TextureData["bodyParts"].TextureInfo[modelName + _bodyParts[i]][0] * (int)LevelController.TextureData["bodyParts"].Dimensions.Y;
+                int pixelX = LevelController.TextureData["bodyParts"].TextureInfo[modelName + _bodyParts[i]][1] * (int)LevelController.TextureData["bodyParts"].Dimensions.X;
                 _sourceRectangle = new Rectangle(pixelX, pixelY, (int)LevelController.TextureData["bodyParts"].Dimensions.X, (int)LevelController.TextureData["bodyParts"].Dimensions.Y);
                     
                 DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);

@@ -46,50 +46,50 @@ namespace DrMazing
                     {
                         if (line != null)
                         {
-                            ObjectTextureData d = new ObjectTextureData();
-                            d.TextureName = line[0];
+                            ObjectTextureData textureData = new ObjectTextureData();
+                            textureData.TextureName = line[0];
 
                             //second string is file location
                             //its loaded form level controller to preserve the initial textures when switching levels
-                            if (DisplayManager.PlayerMapping.ContainsKey(d.TextureName))
+                            if (DisplayManager.PlayerMapping.ContainsKey(textureData.TextureName))
                             {
                                 // If a mapped texture name has an "<name>Animation" path, the
                                 // row's own path in column 1 is used. Otherwise the mapped path
                                 // replaces it.
-                                if (!DisplayManager.PlayerMapping[d.TextureName].Contains(d.TextureName + "Animation")) // Frame Animation items
+                                if (!DisplayManager.PlayerMapping[textureData.TextureName].Contains(textureData.TextureName + "Animation")) // Frame Animation items
                                 {
-                                    d.Texture = LevelController.Content.Load<Texture2D>(DisplayManager.PlayerMapping[d.TextureName]);
+                                    textureData.Texture = LevelController.Content.Load<Texture2D>(DisplayManager.PlayerMapping[textureData.TextureName]);
                                 }
                                 else
                                 {
-                                    d.Texture = LevelController.Content.Load<Texture2D>(line[1]);
+                                    textureData.Texture = LevelController.Content.Load<Texture2D>(line[1]);
                                 }
                             }
                             else
                             {
-                                d.Texture = LevelController.Content.Load<Texture2D>(line[1]);
+                                textureData.Texture = LevelController.Content.Load<Texture2D>(line[1]);
                             }
 
                             // Parsed with Settings.Culture so the decimal separator does not
                             // depend on the machine's culture.
-                            d.Dimensions = new Vector2(float.Parse(line[2], Settings.Culture.NumberFormat), float.Parse(line[3], Settings.Culture.NumberFormat));
+                            textureData.Dimensions = new Vector2(float.Parse(line[2], Settings.Culture.NumberFormat), float.Parse(line[3], Settings.Culture.NumberFormat));
 
                             // "walk=0=4" stores [0,4,0], and "walk=0=4=2" stores [0,4,2]. Any
                             // other part count is ignored, and the first entry for a name wins.
                             for (int i = 4; i < line.Count<string>(); i++)
                             {
                                 string[] nameSplit = line[i].Split('=');
-                                if (!d.TextureInfo.ContainsKey(nameSplit[0]))
+                                if (!textureData.TextureInfo.ContainsKey(nameSplit[0]))
                                 {
                                     if (nameSplit.Count<string>() == 3)
                                     {
                                         int[] val = { int.Parse(nameSplit[1]), int.Parse(nameSplit[2]), 0 };
-                                        d.TextureInfo.Add(nameSplit[0], val);
+                                        textureData.TextureInfo.Add(nameSplit[0], val);
                                     }
                                     if (nameSplit.Count<string>() == 4)
                                     {
                                         int[] val = { int.Parse(nameSplit[1]), int.Parse(nameSplit[2]), int.Parse(nameSplit[3]) };
-                                        d.TextureInfo.Add(nameSplit[0], val);
+                                        textureData.TextureInfo.Add(nameSplit[0], val);
                                     }
                                 }
                             }
@@ -98,7 +98,7 @@ namespace DrMazing
                             // first entry read is the one kept.
                             if ((!LevelController.TextureData.ContainsKey(line[0])))
                             {
-                                LevelController.TextureData.Add(line[0], d);
+                                LevelController.TextureData.Add(line[0], textureData);
                             }
                         }
                     }
@@ -122,13 +122,13 @@ namespace DrMazing
                     {
                         if (line != null)
                         {
-                            BackgroundSettings t = new BackgroundSettings();
-                            t.Read(line, LevelController.Content);
+                            BackgroundSettings background = new BackgroundSettings();
+                            background.Read(line, LevelController.Content);
                             // Rows equal to a listed entry are skipped. Unlike foregrounds, a
                             // failure here is written to the console.
-                            if (!backgrounds.Contains(t))
+                            if (!backgrounds.Contains(background))
                             {
-                                backgrounds.Add(t);
+                                backgrounds.Add(background);
                             }
                         }
                     }
@@ -153,11 +153,11 @@ namespace DrMazing
                     {
                         if (line != null)
                         {
-                            BackgroundSettings t = new BackgroundSettings(); 
-                            t.Read(line, LevelController.Content);
-                            if (!foregrounds.Contains(t))
+                            BackgroundSettings foreground = new BackgroundSettings(); 
+                            foreground.Read(line, LevelController.Content);
+                            if (!foregrounds.Contains(foreground))
                             {
-                                foregrounds.Add(t);
+                                foregrounds.Add(foreground);
                             }
                         }
                     }
@@ -261,13 +261,13 @@ namespace DrMazing
                             for (int index = 0; index < line.Length; ++index)
                             {
                                 walkBoundaries = new WalkBoundaries();
-                                string[] cListing = line[index].Split(new char[] { '|' });
-                                if (cListing.Count<string>() == 4)
+                                string[] limits = line[index].Split(new char[] { '|' });
+                                if (limits.Count<string>() == 4)
                                 {
-                                    walkBoundaries.UpLimit = int.Parse(cListing[0]);
-                                    walkBoundaries.DownLimit = int.Parse(cListing[1]);
-                                    walkBoundaries.LeftLimit = int.Parse(cListing[2]);
-                                    walkBoundaries.RightLimit = int.Parse(cListing[3]);
+                                    walkBoundaries.UpLimit = int.Parse(limits[0]);
+                                    walkBoundaries.DownLimit = int.Parse(limits[1]);
+                                    walkBoundaries.LeftLimit = int.Parse(limits[2]);
+                                    walkBoundaries.RightLimit = int.Parse(limits[3]);
                                 }
                             }
                         }
@@ -301,9 +301,9 @@ namespace DrMazing
                         ++rowCount;
                         if (line != null)
                         {
-                            for (int columnCount = 0; columnCount < line.Length; ++columnCount)
+                            for (int column = 0; column < line.Length; ++column)
                             {
-                                string s = line[columnCount];
+                                string s = line[column];
                                 if (s != "0" && s != null)
                                 {
                                     ++objectCount;
@@ -319,7 +319,7 @@ namespace DrMazing
                                             ms = models[s];
                                             // Mission items sit 10 pixels lower than other
                                             // objects. Column 3 on row 2 gives (300, 350).
-                                            Vector2 start = new Vector2(columnCount * 100, 150 + rowCount * 100);
+                                            Vector2 start = new Vector2(column * 100, 150 + rowCount * 100);
                                             missionPlacement.Add(s, start);
                                             IGameObject2D obj = new GameObject2D(start, objectCount, ms);
                                             // The lock keeps other users of GameObjects, which
@@ -332,17 +332,16 @@ namespace DrMazing
                                     }
                                     else
                                     {
-                                        string sc = s;
-                                        if (!string.IsNullOrEmpty(sc) && models.ContainsKey(sc))
+                                        if (!string.IsNullOrEmpty(s) && models.ContainsKey(s))
                                         {
-                                            ModelSettings ms = models[sc];
+                                            ModelSettings ms = models[s];
                                             if (ms != null)
                                             {
                                                 // Column 3 on row 2 gives (300, 340).
-                                                Vector2 start = new Vector2(columnCount * 100, 140 + rowCount * 100);
+                                                Vector2 start = new Vector2(column * 100, 140 + rowCount * 100);
                                                 // The second hero cell is placed only in two-player
                                                 // games.
-                                                if (_isTwoPlayers || sc != "H2")
+                                                if (_isTwoPlayers || s != "H2")
                                                 {
                                                     IGameObject2D obj = new GameObject2D(start, objectCount, ms);
                                                     // With several "hero" cells, the camera ends on the

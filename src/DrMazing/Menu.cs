@@ -85,7 +85,7 @@ namespace DrMazing
 			10
 		};
 		
-		int[] areYourSureState = new int[]
+		int[] areYouSureState = new int[]
 		{
 			8
 		};
@@ -137,7 +137,7 @@ namespace DrMazing
 			selectStates.Add (OnePlayerState);
 			selectStates.Add (TwoPlayerState);
 			selectStates.Add (ResumeState);
-			selectStates.Add (areYourSureState);
+			selectStates.Add (areYouSureState);
 			selectStates.Add (sorryState);
 			
 			selectStates.Add (TwoPlayerStateWithoutPurchase);
@@ -250,7 +250,7 @@ namespace DrMazing
 							DisplayManager.OldKeyPressMapping[DisplayManager.ManagingPause] = DateTime.Now;
 						break;
 						case MenuStates.AreYouSure:
-							SetAreYourSureState();
+							SetAreYouSureState();
 							DisplayManager.OldKeyPressMapping[DisplayManager.ManagingPause] = DateTime.Now;
 						break;
 						case MenuStates.QuitCurrentGame:
@@ -463,7 +463,7 @@ namespace DrMazing
 			previousState = 3;
 		}
 		
-		public void SetAreYourSureState()
+		public void SetAreYouSureState()
 		{
 			highlight = 4;
 			subhighlight = 0;
@@ -598,16 +598,16 @@ namespace DrMazing
 			{
 				// The origin is the text's center, so each item is centered on x 470 and scales
 				// around its middle. Rows are 30 px apart, starting at y 400.
-				Vector2 _origin = new Vector2 (_sfLrg.MeasureString(states[selectStates[highlight][i]].StateText).X / 2,_sfLrg.MeasureString(states[selectStates[highlight][i]].StateText).Y / 2);	
+				Vector2 origin = new Vector2 (_sfLrg.MeasureString(states[selectStates[highlight][i]].StateText).X / 2,_sfLrg.MeasureString(states[selectStates[highlight][i]].StateText).Y / 2);	
 				if (subhighlight == i)
 				{	
 					Util.DrawShadowText(ref DisplayManager.SpriteBatch, ref _sfLrg, states[selectStates[highlight][i]].StateText, 
-						new Vector2 (470, 400 + (30 * i)),Color.Black, Color.Yellow, scale,_origin);
+						new Vector2 (470, 400 + (30 * i)),Color.Black, Color.Yellow, scale,origin);
 				}
 				else
 				{
 					Util.DrawShadowText(ref DisplayManager.SpriteBatch, ref _sfLrg, states[selectStates[highlight][i]].StateText, 
-						new Vector2 (470,400 + (30 * i)),Color.Black, Color.White, 1f, _origin);
+						new Vector2 (470,400 + (30 * i)),Color.Black, Color.White, 1f, origin);
 				}
 			}
 			if (highlight == 4)
