@@ -560,7 +560,7 @@ namespace DrMazing
                             DrMazing.DisplayManager.AudioSystem.PlaySound("alright");
                             _playedFinishedLevelSound = true;
                         }
-                        if (IsScoresDiplayed == true && InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping["hero"])) == (Buttons.A) && _isFinished == false)
+                        if (IsScoresDisplayed == true && InputSettings.FromInput(GamePad.GetState(Game1.ControllerMapping["hero"])) == (Buttons.A) && _isFinished == false)
                         {
                             this.meltScreen.TakeScreenShot();
                             _isFinished = true;
@@ -723,7 +723,7 @@ namespace DrMazing
             }
         }
 
-        public bool IsScoresDiplayed
+        public bool IsScoresDisplayed
         {
             get
             {
@@ -877,7 +877,7 @@ namespace DrMazing
         /// knocked out of a carrier's hands flies backwards. Returns whether the projectile manager
         /// accepted it.
         /// </summary>
-        public bool HeroThrowProjectile(DateTime gameTime, IGameObject2D hero, ProjectileType projectileType, bool isHit)
+        public bool HeroThrowProjectile(DateTime timeStamp, IGameObject2D hero, ProjectileType projectileType, bool isHit)
         {
             var setFacing = hero.SetFacingLocation;
             if (isHit)
@@ -895,15 +895,15 @@ namespace DrMazing
             
 
             return this._projectileManager.Add(hero, projectileType, hero.GetThrowType(), hero.Position, 10, hero.ID, hero.ThrowID, 
-                setFacing, gameTime);
+                setFacing, timeStamp);
         }
 
-        public bool HeroShootProjectile(DateTime gameTime, IGameObject2D hero)
+        public bool HeroShootProjectile(DateTime timeStamp, IGameObject2D hero)
         {
             // Gun shots start from the on-screen CameraPosition while throws start from the world
             // Position. ThrowID -1 marks the shot as having no linked pickup.
             return this._projectileManager.Add(hero, ProjectileType.LazerGreen, hero.GetThrowType(), hero.CameraPosition, 10, hero.ID, -1, 
-                                        hero.SetFacingLocation, gameTime);
+                                        hero.SetFacingLocation, timeStamp);
         }
 
         /// <summary>
@@ -1145,13 +1145,13 @@ namespace DrMazing
                                                 position.X -= (boss.ActualWidth + 10);
                                                 position.Y -= (boss.ActualHeight + 45);
                                             }
-                                            var bodiesTemp = new InteractionAnimations(boss.ObjectSettings.ModelName, 5, AniState.Intro,
+                                            var bossIntro = new InteractionAnimations(boss.ObjectSettings.ModelName, 5, AniState.Intro,
                                                         position, this._level, GetMaxID(), user.SetFacingLocation);
                                             if (this._level == 1)
                                             {
                                                 DrMazing.DisplayManager.AudioSystem.PlaySound("intro1");
                                             }
-                                            Insert(bodiesTemp);
+                                            Insert(bossIntro);
                                         }
                                         
                                         this._missionData[mission.Key].IsViewed = true;
@@ -1219,11 +1219,11 @@ namespace DrMazing
                                     else if (Settings.IsThrowableItem(foundItem.ObjectSettings.Type) && Settings.IsFight(user.CurrentState)
                                         && user.FrameCount == 4 && user.WeaponState != WeaponState.Throw)
                                     {
-                                        var restartingPower = new WeaponItem();
-                                        restartingPower.AmmoLeft = foundItem.ObjectSettings.Health;
-                                        restartingPower.WeaponType = WeaponState.Throw;
+                                        var throwableWeapon = new WeaponItem();
+                                        throwableWeapon.AmmoLeft = foundItem.ObjectSettings.Health;
+                                        throwableWeapon.WeaponType = WeaponState.Throw;
                                         user.SetThrowType((ThrowableType)Enum.Parse(typeof(ThrowableType), foundItem.ObjectSettings.Type.ToString(), true));
-                                        user.AddAndSetWeapon(restartingPower);
+                                        user.AddAndSetWeapon(throwableWeapon);
                                         // Keeps the pickup's ID so the thrown item can be rebuilt
                                         // with the same ID when the projectile manager hands it
                                         // back.
@@ -1451,8 +1451,8 @@ namespace DrMazing
 
 
 
-                                                        var userPosition = GameObjects.Find(x => x.ID == id).CameraPosition;
-                                                        var pow = new InteractionAnimations(user.ObjectSettings.ModelName, 5, AniState.Pow, userPosition, this._level, GetMaxID(), foundItem.SetFacingLocation);
+                                                        var powPosition = GameObjects.Find(x => x.ID == id).CameraPosition;
+                                                        var pow = new InteractionAnimations(user.ObjectSettings.ModelName, 5, AniState.Pow, powPosition, this._level, GetMaxID(), foundItem.SetFacingLocation);
                                                         Insert(pow);
 
                                                         if (foundItem.ObjectSettings.Type != ObjectType.BadGuyDuplicator)
@@ -1562,8 +1562,8 @@ namespace DrMazing
                 //show focus on hero on screen
                 if (user != null && user.ObjectSettings.DisplayName == cameraFocus)
                 {
-                    float shakeVector = 0;
-                    float shakeVector2 = 0;
+                    float shakeX = 0;
+                    float shakeY = 0;
                     // Level 10 only, until the boss dies: every 10 s, five debris pieces fall and
                     // the screen shakes for 5 s. Only the hero the camera follows drives this, so
                     // two heroes do not double it.
@@ -1605,7 +1605,7 @@ namespace DrMazing
                         if (this._isShaking)
                         {
                             this._stopShakeTimer += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
-                            shakeVector2 = Misc.Util.random.Next(-20, 20);
+                            shakeY = Misc.Util.random.Next(-20, 20);
                         }
                         if (this._stopShakeTimer >= this._stopShakeTimerDelay)
                         {
@@ -1615,7 +1615,7 @@ namespace DrMazing
                     }
                     // The camera follows the focus hero's world position. During a shake, a random
                     // vertical offset from -20 to 19 is applied.
-                    camera.Update(gameTime, GameObjects.Find(x => x.ObjectSettings.DisplayName == cameraFocus).Position, this._isShaking, shakeVector, shakeVector2);
+                    camera.Update(gameTime, GameObjects.Find(x => x.ObjectSettings.DisplayName == cameraFocus).Position, this._isShaking, shakeX, shakeY);
                 }
             }
         }
@@ -1625,10 +1625,10 @@ namespace DrMazing
         /// draw. The plane falls and spins while Start is below 120, which is 240 draws. After
         /// Start reaches 160, MoveState is set and the caller stops calling this.
         /// </summary>
-        public BackgroundSettings DrawFallingShip(BackgroundSettings projectile, Camera2D camera)
+        public BackgroundSettings DrawFallingShip(BackgroundSettings fallingShip, Camera2D camera)
         {
             int setOrientationX = 0;
-            if (projectile.Facing == SpriteEffects.FlipHorizontally)
+            if (fallingShip.Facing == SpriteEffects.FlipHorizontally)
             {
                 setOrientationX = -5;
             }
@@ -1637,52 +1637,52 @@ namespace DrMazing
                 setOrientationX = 5;
             }
 
-            var pos = projectile.StartPosition;
+            var pos = fallingShip.StartPosition;
             // Layer "2" parallax (0.92) is applied to the start point. The fall offset is then
             // added in screen space.
             pos = camera.TransformLevel(pos, 0.92F);
 
             Vector2 position = Vector2.Zero;
-            if (projectile.Start < 160)
+            if (fallingShip.Start < 160)
             {
-                position = new Vector2(pos.X + projectile.TempX, pos.Y + projectile.TempY);
-                projectile.Start += .5f;
+                position = new Vector2(pos.X + fallingShip.TempX, pos.Y + fallingShip.TempY);
+                fallingShip.Start += .5f;
 
-                if (projectile.Start < 120)
+                if (fallingShip.Start < 120)
                 {
                     DrMazing.DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                     DrMazing.DisplayManager.SpriteBatch.Draw(
                             BackgroundTextureData[@"BackgroundObjects\backgroundItems"],
                             position,
-                            new Rectangle(89, 169, 88, 53), new Color(255, 255, 255, 255), projectile.Rotation,
-                            new Vector2(44, 26), projectile.Scale, projectile.Facing, 0f);
+                            new Rectangle(89, 169, 88, 53), new Color(255, 255, 255, 255), fallingShip.Rotation,
+                            new Vector2(44, 26), fallingShip.Scale, fallingShip.Facing, 0f);
                     DrMazing.DisplayManager.SpriteBatch.End();
-                    projectile.Rotation += 0.05f;
+                    fallingShip.Rotation += 0.05f;
                     // Each draw moves the plane 5 px sideways toward its facing and Speed px down,
                     // and shrinks it by 0.005. After 240 draws the scale has dropped by 1.2, so
                     // the draw clamp keeps it at least 0.1.
-                    if (projectile.Start >= 0)
+                    if (fallingShip.Start >= 0)
                     {
-                        projectile.TempX += setOrientationX;
-                        projectile.TempY += projectile.Speed;
-                        projectile.Scale -= 0.005f;
+                        fallingShip.TempX += setOrientationX;
+                        fallingShip.TempY += fallingShip.Speed;
+                        fallingShip.Scale -= 0.005f;
                     }
                     // Start moves in steps of 0.5, so Start % 3 == 1 is true at 1, 4, 7 and so on:
                     // one smoke puff every sixth draw. It is inserted at layer index 11 like the
                     // plane.
-                    if (projectile.Start % 3 == 1)
+                    if (fallingShip.Start % 3 == 1)
                     {
                         BackgroundSettings smoke = new BackgroundSettings();
-                        float offsetWidth = (88 * projectile.Scale) / 2;
-                        if (projectile.Facing == SpriteEffects.FlipHorizontally)
+                        float offsetWidth = (88 * fallingShip.Scale) / 2;
+                        if (fallingShip.Facing == SpriteEffects.FlipHorizontally)
                         {
                             offsetWidth *= -1;
                         }
                         // Smoke starts at the plane's tail: half the scaled 88 px width behind the
                         // centre, flipped with the facing.
-                        smoke.Position = smoke.StartPosition = new Vector2(projectile.StartPosition.X +
-                                                                    (projectile.TempX - setOrientationX) + offsetWidth,
-                                                                    projectile.StartPosition.Y + (projectile.TempY - 10));
+                        smoke.Position = smoke.StartPosition = new Vector2(fallingShip.StartPosition.X +
+                                                                    (fallingShip.TempX - setOrientationX) + offsetWidth,
+                                                                    fallingShip.StartPosition.Y + (fallingShip.TempY - 10));
                         smoke.Name = "BackgroundObjects\\backgroundItems";
                         smoke.TextureWidth = 100;
                         smoke.TextureHeight = 98;
@@ -1707,7 +1707,7 @@ namespace DrMazing
                         this._backgrounds.Insert(11, smoke);
                     }
                 }
-                else if (projectile.Start >= 120 && projectile.Start <= 160)
+                else if (fallingShip.Start >= 120 && fallingShip.Start <= 160)
                 {
                     DrMazing.DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                     DrMazing.DisplayManager.SpriteBatch.Draw(BackgroundTextureData[@"BackgroundObjects\backgroundItems"],
@@ -1715,13 +1715,13 @@ namespace DrMazing
                         new Rectangle(732, 1168, 86, 83), new Color(255, 255, 255, 255));
                     DrMazing.DisplayManager.SpriteBatch.End();
                 }
-                projectile.Position = position;
+                fallingShip.Position = position;
             }
             else
             {
-                projectile.MoveState = true;
+                fallingShip.MoveState = true;
             }
-            return projectile;
+            return fallingShip;
         }
 
         /// <summary>
@@ -1735,9 +1735,9 @@ namespace DrMazing
             {
                 try
                 {
-                    Vector2 times = backgroundItems[i].Position;
+                    Vector2 itemPosition = backgroundItems[i].Position;
 
-                    if (Util.WithinXPosition(userPosition, times, Game1.Graphics.GraphicsDevice.Viewport.Width * 2.5f) ||
+                    if (Util.WithinXPosition(userPosition, itemPosition, Game1.Graphics.GraphicsDevice.Viewport.Width * 2.5f) ||
                        backgroundItems[i].ImageMovementSetting == ImageMovement.MoveX ||
                        backgroundItems[i].ImageMovementSetting == ImageMovement.MoveY ||
                        backgroundItems[i].ImageMovementSetting == ImageMovement.RandomExplode)
@@ -1748,33 +1748,33 @@ namespace DrMazing
                             // MoveX and MoveY items slide by Speed each draw. On reaching Min or
                             // Max they jump back to Start, so the motion loops instead of
                             // bouncing.
-                            if (times.X <= backgroundItems[i].Min || times.X >= backgroundItems[i].Max)
+                            if (itemPosition.X <= backgroundItems[i].Min || itemPosition.X >= backgroundItems[i].Max)
                             {
                                 backgroundItems[i].MoveState = !backgroundItems[i].MoveState;
                             }
                             if (backgroundItems[i].MoveState == false)
                             {
-                                times.X = times.X + backgroundItems[i].Speed;
+                                itemPosition.X = itemPosition.X + backgroundItems[i].Speed;
                             }
                             else
                             {
-                                times.X = backgroundItems[i].Start;
+                                itemPosition.X = backgroundItems[i].Start;
                                 backgroundItems[i].MoveState = false;
                             }
                         }
                         if (backgroundItems[i].ImageMovementSetting == ImageMovement.MoveY)
                         {
-                            if (times.Y <= backgroundItems[i].Min || times.Y >= backgroundItems[i].Max)
+                            if (itemPosition.Y <= backgroundItems[i].Min || itemPosition.Y >= backgroundItems[i].Max)
                             {
                                 backgroundItems[i].MoveState = !backgroundItems[i].MoveState;
                             }
                             if (backgroundItems[i].MoveState == false)
                             {
-                                times.Y = times.Y + backgroundItems[i].Speed;
+                                itemPosition.Y = itemPosition.Y + backgroundItems[i].Speed;
                             }
                             else
                             {
-                                times.Y = backgroundItems[i].Start;
+                                itemPosition.Y = backgroundItems[i].Start;
                                 backgroundItems[i].MoveState = false;
                             }
                         }
@@ -1786,7 +1786,7 @@ namespace DrMazing
                         }
                         #endregion move X or move Y
                         #region fade image
-                        float onRotate = 0;
+                        float rotation = 0;
                         if (backgroundItems[i].ImageMovementSetting == ImageMovement.Fade)
                         {
                             // Fade uses TempY as alpha, from 255 down to 0. Below 0 the item is
@@ -1795,7 +1795,7 @@ namespace DrMazing
                             {
                                 backgroundItems[i].TempY -= 1;
                                 backgroundItems[i].Color = new Color(255, 255, 255, (int)MathHelper.Clamp(backgroundItems[i].TempY, 0, 255));
-                                onRotate += .0005f;
+                                rotation += .0005f;
                             }
                             else
                             {
@@ -1806,7 +1806,7 @@ namespace DrMazing
                         #region Explode a Random Image
                         if (backgroundItems[i].ImageMovementSetting != ImageMovement.RandomExplode)
                         {
-                            backgroundItems[i].Position = times;
+                            backgroundItems[i].Position = itemPosition;
                         }
                         else
                         {
@@ -1820,7 +1820,7 @@ namespace DrMazing
                                 backgroundItems[i].Scale = .15f + (float)Misc.Util.random.NextDouble() + (float)Misc.Util.random.NextDouble();
                             }
                             backgroundItems[i].Color = new Color(255, 255, 255, (int)MathHelper.Clamp(backgroundItems[i].TempY, 0, 255));
-                            times = backgroundItems[i].Position;
+                            itemPosition = backgroundItems[i].Position;
                             backgroundItems[i].Scale += backgroundItems[i].Speed / 4;
                             backgroundItems[i].TempY -= 1f;
                         }
@@ -1830,19 +1830,19 @@ namespace DrMazing
                         // and "3" or any other value at 0.8.
                         if (backgroundItems[i].DisplayLevel == "1")
                         {
-                            times = camera.TransformLevel(times, 1f);
+                            itemPosition = camera.TransformLevel(itemPosition, 1f);
                         }
                         else if (backgroundItems[i].DisplayLevel == "2")
                         {
-                            times = camera.TransformLevel(times, 0.92F);
+                            itemPosition = camera.TransformLevel(itemPosition, 0.92F);
                         }
                         else if (backgroundItems[i].DisplayLevel == "3")
                         {
-                            times = camera.TransformLevel(times, 0.8F);
+                            itemPosition = camera.TransformLevel(itemPosition, 0.8F);
                         }
                         else
                         {
-                            times = camera.TransformLevel(times, 0.8f);
+                            itemPosition = camera.TransformLevel(itemPosition, 0.8f);
                         }
                         #endregion set the Depth of the Image
                         #region set rotation
@@ -1852,27 +1852,27 @@ namespace DrMazing
                             // Rotate items swing their angle in TempX between Min and Max.
                             // RotateReset instead jumps back to Start + 31 when it turns, so it
                             // always spins one way.
-                            onRotate = backgroundItems[i].TempX;
-                            if (onRotate <= backgroundItems[i].Min || onRotate >= backgroundItems[i].Max)
+                            rotation = backgroundItems[i].TempX;
+                            if (rotation <= backgroundItems[i].Min || rotation >= backgroundItems[i].Max)
                             {
                                 backgroundItems[i].MoveState = !backgroundItems[i].MoveState;
                             }
                             if (backgroundItems[i].MoveState == true)
                             {
-                                onRotate += backgroundItems[i].Speed;
+                                rotation += backgroundItems[i].Speed;
                             }
                             else
                             {
-                                onRotate -= backgroundItems[i].Speed;
+                                rotation -= backgroundItems[i].Speed;
                             }
 
                             //reset the pinwheel for when they turn around                                    
                             if (backgroundItems[i].MoveState == false && backgroundItems[i].ImageMovementSetting == ImageMovement.RotateReset)
                             {
-                                onRotate = backgroundItems[i].Start + 31;
+                                rotation = backgroundItems[i].Start + 31;
                                 backgroundItems[i].MoveState = true;
                             }
-                            backgroundItems[i].TempX = onRotate;
+                            backgroundItems[i].TempX = rotation;
                         }
                         
                         #endregion set rotation
@@ -1920,15 +1920,15 @@ namespace DrMazing
                         if (backgroundItems[i].IsComplete == false &&
                             BackgroundTextureData.ContainsKey(backgroundItems[i].Name) && backgroundItems[i].ImageMovementSetting != ImageMovement.Fall ||
                             ((backgroundItems[i].ImageMovementSetting == ImageMovement.MoveX ||
-                              backgroundItems[i].ImageMovementSetting == ImageMovement.MoveY) && Util.WithinXPosition(userPosition, times, Game1.Graphics.GraphicsDevice.Viewport.Width * 2.5f)))
+                              backgroundItems[i].ImageMovementSetting == ImageMovement.MoveY) && Util.WithinXPosition(userPosition, itemPosition, Game1.Graphics.GraphicsDevice.Viewport.Width * 2.5f)))
                         {
                             DrMazing.DisplayManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                             DrMazing.DisplayManager.SpriteBatch.Draw(BackgroundTextureData[backgroundItems[i].Name],
-                                times, new Rectangle((int)backgroundItems[i].TexturePosition.X,
+                                itemPosition, new Rectangle((int)backgroundItems[i].TexturePosition.X,
                                 (int)backgroundItems[i].TexturePosition.Y,
                                  backgroundItems[i].TextureWidth,
                                  backgroundItems[i].TextureHeight),
-                                 backgroundItems[i].Color, onRotate, center,
+                                 backgroundItems[i].Color, rotation, center,
                                  MathHelper.Clamp(backgroundItems[i].Scale, .1f, 3f), backgroundItems[i].Facing, 0f);
                             DrMazing.DisplayManager.SpriteBatch.End();
                         }
@@ -2083,16 +2083,15 @@ namespace DrMazing
         /// </summary>
         public void DrawItems(IGameObject2D hero, IGameObject2D hero2, ref Camera2D camera, GameTime gameTime, Dictionary<string, PreviousKeyState> previousKeys)
         {
-            var cameraFocus = this.cameraFocus;
             var focusUser = hero;
-            if(cameraFocus == "hero2")
+            if(this.cameraFocus == "hero2")
             {
                 focusUser = hero2;
             }
-            var debugDisplay = GameObjects.FindAll(x => Util.WithinXPosition(focusUser.Position, x.Position, Game1.Graphics.GraphicsDevice.Viewport.Width / 1.5f) == false
+            var onScreenAnimations = GameObjects.FindAll(x => Util.WithinXPosition(focusUser.Position, x.Position, Game1.Graphics.GraphicsDevice.Viewport.Width / 1.5f) == false
             && x.IsComplete ==false && x.ClassID == "InteractionAnimations" && Util.WithinXPosition(focusUser.CameraPosition, x.CameraPosition, Game1.Graphics.GraphicsDevice.Viewport.Width / 1.5f));
             var gameItemIDs = GameObjects.FindAll(x => 
-                Util.WithinXPosition(focusUser.Position, x.Position, Game1.Graphics.GraphicsDevice.Viewport.Width / 1.5f) == true || debugDisplay.Contains(x))
+                Util.WithinXPosition(focusUser.Position, x.Position, Game1.Graphics.GraphicsDevice.Viewport.Width / 1.5f) == true || onScreenAnimations.Contains(x))
                 .OrderBy(x => ((x.CheckPosition.Y + x.ActualHeight / 2))).ToList().ConvertAll(gameObject => gameObject.ID);
 
             try
@@ -2114,17 +2113,17 @@ namespace DrMazing
                                 #region boss handler
                                 if (gameItemIDs.Count() > 0 && gameItem.ObjectSettings.Type == ObjectType.Boss && gameItem.IsVisible)
                                 {
-                                    bool projectileShot = false;
+                                    bool isMiniBossQueued = false;
                                     ProjectileType projectileType = ProjectileType.None;
 
                                     // The boss manager may change the boss, both heroes and the
                                     // camera through ref. It reports a projectile type to fire and
                                     // whether a minion is released.
-                                    this._bossManager.Update(gameTime, ref gameItem, ref hero, ref hero2, camera, ref projectileType, DrMazing.DisplayManager._hasTwoPlayers, ref projectileShot);
+                                    this._bossManager.Update(gameTime, ref gameItem, ref hero, ref hero2, camera, ref projectileType, DrMazing.DisplayManager._hasTwoPlayers, ref isMiniBossQueued);
 
                                     #region bad guy gets released
                                     //add bad guy if we have a bad guy coming out of the action with the boss
-                                    if (projectileShot)
+                                    if (isMiniBossQueued)
                                     {
                                         // A released minion appears 110 px in front of the boss,
                                         // on the side it faces.
@@ -2261,15 +2260,15 @@ namespace DrMazing
                                                 shift = 30;
                                             }
                                             var newPosition = new Vector2(gameItem.Position.X + shift, gameItem.Position.Y);
-                                            var newGameHero = new GameObject2D(newPosition, GetMaxID(), enemyModel);
-                                            Insert(newGameHero);
+                                            var newEnemy = new GameObject2D(newPosition, GetMaxID(), enemyModel);
+                                            Insert(newEnemy);
                                             gameItem.SetState(AniState.Idle);
                                             gameItem.IsSpawning = false;
                                         }
                                     }
                                 #endregion duplicator animation
                                 #region select item to interact with
-                                    IGameObject2D test;
+                                    IGameObject2D targetHero;
                                     // Each object targets the nearer living hero by X. If the
                                     // first hero is down it targets hero2, otherwise it falls back
                                     // to the first hero.
@@ -2277,22 +2276,22 @@ namespace DrMazing
                                         && hero.DisplayHealth > 0 && MathHelper.Distance(gameItem.Position.X,
                                         hero.Position.X) <= MathHelper.Distance(gameItem.Position.X, hero2.Position.X)))
                                     {
-                                        test = hero;
+                                        targetHero = hero;
                                     }
                                     else if (DrMazing.DisplayManager._hasTwoPlayers && hero2.DisplayHealth > 0)
                                     {
-                                        test = hero2;
+                                        targetHero = hero2;
                                     }
                                     else
                                     {
-                                        test = hero;
+                                        targetHero = hero;
                                     }
                                     #endregion select item to interact with
                                     #region bad guy interaction
                                     // Only objects within one viewport width of their target get
                                     // interaction logic. Mission markers are skipped.
                                     if (gameItem != null && gameItem.ObjectSettings.DisplayName != "mission"
-                                        && Math.Abs(MathHelper.Distance(gameItem.Position.X, test.Position.X)) <= Game1.Graphics.GraphicsDevice.Viewport.Width)
+                                        && Math.Abs(MathHelper.Distance(gameItem.Position.X, targetHero.Position.X)) <= Game1.Graphics.GraphicsDevice.Viewport.Width)
                                     {
                                         var shotById = -1;
                                         var hitType = ProjectileType.None;
@@ -2305,7 +2304,7 @@ namespace DrMazing
                                             // An explodable is set off by a nearby hero attack
                                             // within 100 px or by any projectile. It explodes on
                                             // frame 9 of its hit animation.
-                                            if (Settings.IsFight(test.CurrentState) && Util.WithinPosition(gameItem.Position, test.Position, 100) ||
+                                            if (Settings.IsFight(targetHero.CurrentState) && Util.WithinPosition(gameItem.Position, targetHero.Position, 100) ||
                                                                                     _projectileManager.HasHit(gameItem.CheckCameraPosition,
                                                                                     gameItem.Position, gameItem.ID, ref shotById, ref hitType))
                                             {
@@ -2325,14 +2324,14 @@ namespace DrMazing
                                         #endregion explosions
                                         #region Has the bad guy recieved a projectile
                                         var hitById = -1;
-                                        var goodGuyBulletProof = false;
+                                        var isHitByProjectile = false;
                                         // HasHit is asked once per object per frame. It fills
                                         // hitById and hitType through ref, and its return value
                                         // shows whether a projectile struck.
                                         if (Settings.IsInadminateObject(gameItem.ObjectSettings.Type) == false && Settings.IsFinallyDead(gameItem.CurrentState) == false
                                             && gameItem.ObjectSettings.Type != ObjectType.GunPowerUp && gameItem.ObjectSettings.Type != ObjectType.GrenadePowerUp)
                                         {
-                                            goodGuyBulletProof = _projectileManager.HasHit(gameItem.CheckCameraPosition, gameItem.Position, gameItem.ID, ref hitById, ref hitType);
+                                            isHitByProjectile = _projectileManager.HasHit(gameItem.CheckCameraPosition, gameItem.Position, gameItem.ID, ref hitById, ref hitType);
                                         }
                                         var hitByHero = false;
 
@@ -2351,7 +2350,7 @@ namespace DrMazing
                                             {
                                                 _deadItems.Add(gameItem.ID);
                                             }
-                                            DrMazing.DisplayManager.Scores[test.ObjectSettings.DisplayName]++;
+                                            DrMazing.DisplayManager.Scores[targetHero.ObjectSettings.DisplayName]++;
                                         }
                                         //this can happen after we get knocked out by a hero
                                         if ((Settings.IsBadGuyWithoutBoss(gameItem.ObjectSettings.Type) && _deadItems.Contains(gameItem.ID) &&
@@ -2364,10 +2363,10 @@ namespace DrMazing
                                         }
 
                                         //because of speed we need to mark those bad guys that have been hit not as just dead
-                                        if ((goodGuyBulletProof && Settings.IsFinallyDead(gameItem.CurrentState) == false && 
+                                        if ((isHitByProjectile && Settings.IsFinallyDead(gameItem.CurrentState) == false && 
                                             Settings.IsInadminateObject(gameItem.ObjectSettings.Type) == false && 
                                             Settings.IsProjectileProof(gameItem.ObjectSettings.Type) == false) ||
-                                            goodGuyBulletProof && hitByHero != false && gameItem.ObjectSettings.Type == ObjectType.Boss && gameItem.IsVisible)
+                                            isHitByProjectile && hitByHero != false && gameItem.ObjectSettings.Type == ObjectType.Boss && gameItem.IsVisible)
                                         {
                                             if (gameItem.DisplayHealth > 0)
                                             {
@@ -2451,12 +2450,12 @@ namespace DrMazing
                                                 if (hitByHero)
                                                 {
                                                     //we only want to count the hits by the heros
-                                                    DrMazing.DisplayManager.Scores[test.ObjectSettings.DisplayName]++;
+                                                    DrMazing.DisplayManager.Scores[targetHero.ObjectSettings.DisplayName]++;
                                                 }
                                                 
                                                 if(Util.random.Next() % 2 == 1 || gameItem.ObjectSettings.Type == ObjectType.BadGuyMissle
                                                         || gameItem.ObjectSettings.Type == ObjectType.BadGuyDuplicator 
-                                                        || (gameItem.ObjectSettings.Type == ObjectType.GoodGuy && _lives[test.ObjectSettings.ModelName] > 1)
+                                                        || (gameItem.ObjectSettings.Type == ObjectType.GoodGuy && _lives[targetHero.ObjectSettings.ModelName] > 1)
                                                         || gameItem.ObjectSettings.Type == ObjectType.Boss)
                                                 {
                                                     gameItem.SetState(AniState.Dead);
@@ -2516,12 +2515,12 @@ namespace DrMazing
                                                             && Util.WithinPosition(gameItem.Position, otherGameItem.Position, 40) && _deadItems.Contains(gameItem.ID) == false
                                                             && gameItem.WeaponState != WeaponState.Throw)
                                                         {
-                                                            var restartingPower = new WeaponItem();
-                                                            restartingPower.AmmoLeft = otherGameItem.ObjectSettings.Health;
-                                                            restartingPower.WeaponType = WeaponState.Throw;
+                                                            var throwableWeapon = new WeaponItem();
+                                                            throwableWeapon.AmmoLeft = otherGameItem.ObjectSettings.Health;
+                                                            throwableWeapon.WeaponType = WeaponState.Throw;
                                                             gameItem.SetThrowType((ThrowableType)Enum.Parse(typeof(ThrowableType), otherGameItem.ObjectSettings.Type.ToString(), true));
                                                             gameItem.ThrowID = otherGameItem.ID;
-                                                            gameItem.AddAndSetWeapon(restartingPower);
+                                                            gameItem.AddAndSetWeapon(throwableWeapon);
 
                                                             GameObjects.Remove(GameObjects.Find(x => x.ID == otherGameItem.ID));
                                                         }
@@ -2627,7 +2626,7 @@ namespace DrMazing
                                                 // Within HitRange, enemies act only in odd game
                                                 // seconds, which makes attacks come in bursts. A
                                                 // carrier never punches.
-                                                if (MathHelper.Distance(gameItem.Position.X, test.Position.X) < gameItem.ObjectSettings.HitRange)
+                                                if (MathHelper.Distance(gameItem.Position.X, targetHero.Position.X) < gameItem.ObjectSettings.HitRange)
                                                 {
                                                     if (gameTime.TotalGameTime.Seconds % 2 == 1 && gameItem.WeaponState != WeaponState.Throw)
                                                     {
@@ -2640,7 +2639,7 @@ namespace DrMazing
                                                                 gameItem.ObjectSettings.Type == ObjectType.BadGuyLazer ||
                                                                 gameItem.ObjectSettings.Type == ObjectType.BadGuyMissle ||
                                                                 gameItem.ObjectSettings.Type == ObjectType.BadGuyShooter) &&
-                                                            MathHelper.Distance(gameItem.Position.X, test.Position.X) < 45))
+                                                            MathHelper.Distance(gameItem.Position.X, targetHero.Position.X) < 45))
                                                         {
                                                             gameItem.WalkState = WalkState.HoldBack;
                                                             gameItem.HoldBackTimer = 45;
@@ -2699,7 +2698,7 @@ namespace DrMazing
                                                 }
                                                 // Carriers throw from up to twice their HitRange,
                                                 // also only in odd seconds.
-                                                if (hasActed == false && gameItem.WeaponState == WeaponState.Throw && MathHelper.Distance(gameItem.Position.X, test.Position.X) < gameItem.ObjectSettings.HitRange * 2)
+                                                if (hasActed == false && gameItem.WeaponState == WeaponState.Throw && MathHelper.Distance(gameItem.Position.X, targetHero.Position.X) < gameItem.ObjectSettings.HitRange * 2)
                                                 {
                                                     if (gameTime.TotalGameTime.Seconds % 2 == 1)
                                                     {
@@ -2762,16 +2761,16 @@ namespace DrMazing
                                                     }
 
                                                     float holdBackSpeed = gameItem.ObjectSettings.MoveSpeed * delta;
-                                                    gameItem = MoveGameObject(gameItem, test, holdBackSpeed);
+                                                    gameItem = MoveGameObject(gameItem, targetHero, holdBackSpeed);
                                                 }
                                                 // Approach when out of range, or when a plain bad
                                                 // guy is in range but more than 50 px off on Y.
                                                 // Enemies only move while inside their IdleRange.
-                                                if (MathHelper.Distance(gameItem.Position.X, test.Position.X) >= gameItem.ObjectSettings.HitRange 
-                                                    || (MathHelper.Distance(gameItem.Position.X, test.Position.X) < gameItem.ObjectSettings.HitRange 
-                                                    && MathHelper.Distance(gameItem.Position.Y, test.Position.Y) > 50 && gameItem.ObjectSettings.Type == ObjectType.BadGuy))
+                                                if (MathHelper.Distance(gameItem.Position.X, targetHero.Position.X) >= gameItem.ObjectSettings.HitRange 
+                                                    || (MathHelper.Distance(gameItem.Position.X, targetHero.Position.X) < gameItem.ObjectSettings.HitRange 
+                                                    && MathHelper.Distance(gameItem.Position.Y, targetHero.Position.Y) > 50 && gameItem.ObjectSettings.Type == ObjectType.BadGuy))
                                                 {
-                                                    if (MathHelper.Distance(gameItem.Position.X, test.Position.X) <= gameItem.ObjectSettings.IdleRange &&
+                                                    if (MathHelper.Distance(gameItem.Position.X, targetHero.Position.X) <= gameItem.ObjectSettings.IdleRange &&
                                                         Settings.IsNonMoveableItems(gameItem.ObjectSettings.Type) == false &&
                                                         Settings.IsFinallyDead(gameItem.CurrentState) == false && gameItem.ObjectSettings.Type != ObjectType.BadGuyDuplicator &&
                                                         gameItem.CurrentState != AniState.Throw && gameItem.WalkState != WalkState.HoldBack)
@@ -2810,13 +2809,13 @@ namespace DrMazing
 
                                                         if (gameItem.CurrentState != AniState.Punch)
                                                         {
-                                                            gameItem = MoveGameObject(gameItem, test, speed);
+                                                            gameItem = MoveGameObject(gameItem, targetHero, speed);
                                                         }
                                                         else
                                                         {
                                                             // A punching enemy is moved backwards by the speed,
                                                             // away from the target.
-                                                            gameItem = MoveGameObject(gameItem, test, -speed);
+                                                            gameItem = MoveGameObject(gameItem, targetHero, -speed);
                                                         }
                                                     }
                                                 }
@@ -2939,8 +2938,8 @@ namespace DrMazing
             {
                 gameItemIDs.Clear();
                 gameItemIDs = null;
-                debugDisplay.Clear();
-                debugDisplay = null;
+                onScreenAnimations.Clear();
+                onScreenAnimations = null;
             }
         }
         /// <summary>
@@ -2951,10 +2950,7 @@ namespace DrMazing
         {
             lock (GameObjects)
             {
-                int maxId = GameObjects.Max(x => x.ID);
-
-                maxId++;
-                return maxId;
+                return GameObjects.Max(x => x.ID) + 1;
             }
         }
 

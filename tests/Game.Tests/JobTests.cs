@@ -275,7 +275,7 @@ namespace Game.Tests
                 ClearStreet();
                 yield return r.Until(() => boss.IsVisible, "the boss");
                 boss.UpdateHealth(-1000);
-                yield return r.Until(() => level.IsBossDead && level.IsScoresDiplayed, "LEVEL COMPLETE with the scores");
+                yield return r.Until(() => level.IsBossDead && level.IsScoresDisplayed, "LEVEL COMPLETE with the scores");
                 yield return r.Press(Keys.Z);
                 yield return r.Until(() => r.Top is ShowBuyGame, "the melt and, in the trial, the buy screen");
                 Assert.Equal(1, r.Display.level);
@@ -495,7 +495,7 @@ namespace Game.Tests
                 r.Object("hero").Position = new Vector2(boss.Position.X - 300, r.Object("hero").Position.Y);
                 yield return r.Until(() => boss.IsVisible, "the boss");
                 boss.UpdateHealth(-1000);
-                yield return r.Until(() => level.IsBossDead && level.IsScoresDiplayed, "LEVEL COMPLETE with the scores");
+                yield return r.Until(() => level.IsBossDead && level.IsScoresDisplayed, "LEVEL COMPLETE with the scores");
                 Guide.IsTrialMode = false;
                 yield return r.Press(Keys.Z);
                 yield return r.Until(() => r.Top is Movie, "level 2's story");
