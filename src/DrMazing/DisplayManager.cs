@@ -80,7 +80,6 @@ namespace DrMazing
 
         protected override void LoadContent()
         {
-            ContentManager content = Game.Content;
             SpriteBatch = new SpriteBatch(GraphicsDevice);
 
             foreach (Screen screen in screens)
