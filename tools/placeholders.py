@@ -7,7 +7,8 @@ Writes one flat-colour opaque Texture2D for every fixed texture name the code lo
 every texture the CSVs under LevelData/ name (TextureData col 1, Backgrounds/Foregrounds col 6,
 Missions col 2 under MissionImageData\\, Movie col 0, Credits icons\\ rows), sized for the rows
 that use it; a short silent SoundEffect for each Audio\\ sound; and each Song as an .xnb that
-points at the committed Audio/silence.ogg (1 s, made once with oggenc). Re-run it after the
+points at the committed Audio/silence.ogg (60 s, made once with oggenc: a song that ends restarts
+from MonoGame's streaming thread, which throws if the game is closing then). Re-run it after the
 CSVs change; it deletes nothing. The fonts under Fonts/ are not written here: they were built once
 with dotnet-mgcb 3.8.3 (TextureFormat=Color, PremultiplyAlpha=False as XNA 3.1's content was
 not premultiplied, compressed) from Debian's DejaVu fonts, characters
@@ -128,7 +129,7 @@ def sound(name):
 
 def song(name):
     write_xnb(name, ['Microsoft.Xna.Framework.Content.SongReader', 'Microsoft.Xna.Framework.Content.Int32Reader'],
-        xstr('silence.ogg') + uleb(2) + struct.pack('<i', 1000))  # file beside the .xnb; Int32 object, ms
+        xstr('silence.ogg') + uleb(2) + struct.pack('<i', 60000))  # file beside the .xnb; Int32 object, ms
 
 
 def rows(pattern):
