@@ -372,18 +372,18 @@ namespace DrMazing
         public IGameObject2D MoveGameObject(IGameObject2D gameObject, IGameObject2D hero,
             float distance)
         {
-            Vector2 targetPosition = hero.Position;
+            Vector2 selectedPosition = hero.Position;
             switch(gameObject.WalkState)
             {
                 case WalkState.Random:
-                    targetPosition = new Vector2(targetPosition.X + (Util.random.Next(0, 20) - Util.random.Next(0, 20)), 
-                        -Util.random.Next(0, 1) * ((float)Math.Sqrt(targetPosition.Y)));
+                    selectedPosition = new Vector2(selectedPosition.X + (Util.random.Next(0, 20) - Util.random.Next(0, 20)), 
+                        -Util.random.Next(0, 1) * ((float)Math.Sqrt(selectedPosition.Y)));
                     break;
                 case WalkState.HoldBack:
                     distance = -distance;
                     break;
             }
-            if (gameObject.Position.X <= targetPosition.X)
+            if (gameObject.Position.X <= selectedPosition.X)
             {
                 gameObject.Position += new Vector2(distance, 0f);
                 gameObject.SetFacingLocation = SpriteEffects.None;
@@ -394,7 +394,7 @@ namespace DrMazing
                 gameObject.SetFacingLocation = SpriteEffects.FlipHorizontally;
             }
 
-            if (gameObject.Position.Y <= targetPosition.Y)
+            if (gameObject.Position.Y <= selectedPosition.Y)
             {
                 gameObject.Position += new Vector2(0f, distance);
             }
