@@ -252,12 +252,13 @@ namespace Game.Tests
                 level.Insert(new GameObject2D(hero.Position, level.GetMaxID(), first.ObjectSettings));
                 yield return r.Wait(100);
                 Assert.Same(first, LevelController.GameObjects[0]);
-                // The hero's punches beat the nearest thug, whose blows hurt the hero meanwhile.
+                // The nearest thug strikes first and its blows hurt the hero; then the hero's punches beat it.
                 IGameObject2D thug = LevelController.GameObjects.Where(o => o.ObjectSettings != null && o.ObjectSettings.Type == ObjectType.BadGuy)
                     .OrderBy(o => Vector2.Distance(o.Position, hero.Position)).First();
                 hero.Position = thug.Position - new Vector2(90, 0);
                 float healthy = hero.DisplayHealth;
-                for (int i = 0; i < 60 && (thug.DisplayHealth > 0 || hero.DisplayHealth == healthy); i++)
+                yield return r.Until(() => hero.DisplayHealth < healthy, "the thug's blow");
+                for (int i = 0; i < 60 && thug.DisplayHealth > 0; i++)
                     yield return r.Press(Keys.A);
                 Assert.True(thug.DisplayHealth <= 0, "the hero's punches do not beat a thug");
                 Assert.True(hero.DisplayHealth < healthy, "the thug's blows do not hurt the hero");
